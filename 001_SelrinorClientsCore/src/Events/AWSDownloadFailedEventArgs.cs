@@ -1,0 +1,14 @@
+using System;
+
+namespace Selrinor.Clients.Core.Events
+{
+    /// <summary>
+    /// It carries no error detail; the event type alone signals failure.
+    /// </summary>
+    public class AWSDownloadFailedEventArgs : EventArgs
+    {
+        public AWSDownloadFailedEventArgs()
+        {
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+
+namespace Selrinor.Clients.Core.Events
+{
+    /// <summary>
+    /// It carries no result; the event type alone signals completion.
+    /// </summary>
+    public class BLECheckFirmwareCompleteEventArgs : EventArgs
+    {
+        public BLECheckFirmwareCompleteEventArgs()
+        {
+        }
+    }
+}

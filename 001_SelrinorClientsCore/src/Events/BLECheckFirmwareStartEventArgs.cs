@@ -1,0 +1,14 @@
+using System;
+
+namespace Selrinor.Clients.Core.Events
+{
+    /// <summary>
+    /// It carries no data; the event type alone marks the start.
+    /// </summary>
+    public class BLECheckFirmwareStartEventArgs : EventArgs
+    {
+        public BLECheckFirmwareStartEventArgs()
+        {
+        }
+    }
+}

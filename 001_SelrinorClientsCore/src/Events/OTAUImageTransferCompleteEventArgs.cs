@@ -1,0 +1,13 @@
+using System;
+namespace Selrinor.Clients.Core.Events
+{
+    /// <summary>
+    /// It carries no data; the event type alone signals completion.
+    /// </summary>
+    public class OTAUImageTransferCompleteEventArgs : EventArgs
+    {
+        public OTAUImageTransferCompleteEventArgs()
+        {
+        }
+    }
+}

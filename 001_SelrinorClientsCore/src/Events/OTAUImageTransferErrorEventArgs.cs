@@ -1,0 +1,13 @@
+using System;
+namespace Selrinor.Clients.Core.Events
+{
+    /// <summary>
+    /// It carries no error detail; the event type alone signals it.
+    /// </summary>
+    public class OTAUImageTransferErrorEventArgs : EventArgs
+    {
+        public OTAUImageTransferErrorEventArgs()
+        {
+        }
+    }
+}

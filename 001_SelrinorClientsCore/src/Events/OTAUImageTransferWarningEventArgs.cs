@@ -1,0 +1,13 @@
+using System;
+namespace Selrinor.Clients.Core.Events
+{
+    /// <summary>
+    /// It carries no warning detail; the event type alone signals it.
+    /// </summary>
+    public class OTAUImageTransferWarningEventArgs : EventArgs
+    {
+        public OTAUImageTransferWarningEventArgs()
+        {
+        }
+    }
+}

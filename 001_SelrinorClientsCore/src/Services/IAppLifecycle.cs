@@ -1,0 +1,8 @@
+namespace Selrinor.Clients.Core.Services
+{
+    public interface IAppLifecycle
+    {
+        void OnForeground();
+        void OnBackground();
+    }
+}
