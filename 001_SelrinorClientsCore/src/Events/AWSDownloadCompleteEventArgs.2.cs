@@ -7,11 +7,7 @@ namespace Selrinor.Clients.Core.Events
     /// </summary>
     public delegate void AWSDownloadCompleteEvent(object sender, AWSDownloadCompleteEventArgs e);
 
-    public class AWSDownloadCompleteEventArgs : EventArgs
+    public partial class AWSDownloadCompleteEventArgs : EventArgs
     {
-        public AWSDownloadCompleteEventArgs()
-        {
-
-        }
     }
 }

@@ -5,7 +5,7 @@ namespace Selrinor.Clients.Core.Events
     /// <summary>
     /// It carries no data; the event type alone signals completion.
     /// </summary>
-    public class AWSDownloadCompleteEventArgs : EventArgs
+    public partial class AWSDownloadCompleteEventArgs : EventArgs
     {
         public AWSDownloadCompleteEventArgs()
         {

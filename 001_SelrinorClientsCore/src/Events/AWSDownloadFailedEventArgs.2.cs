@@ -7,11 +7,7 @@ namespace Selrinor.Clients.Core.Events
     /// </summary>
     public delegate void AWSDownloadFailedEvent(object sender, AWSDownloadFailedEventArgs e);
 
-    public class AWSDownloadFailedEventArgs : EventArgs
+    public partial class AWSDownloadFailedEventArgs : EventArgs
     {
-        public AWSDownloadFailedEventArgs()
-        {
-
-        }
     }
 }

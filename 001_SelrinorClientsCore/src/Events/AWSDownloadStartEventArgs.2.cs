@@ -7,11 +7,7 @@ namespace Selrinor.Clients.Core.Events
     /// </summary>
     public delegate void AWSDownloadStartEvent(object sender, AWSDownloadStartEventArgs e);
 
-    public class AWSDownloadStartEventArgs : EventArgs
+    public partial class AWSDownloadStartEventArgs : EventArgs
     {
-        public AWSDownloadStartEventArgs()
-        {
-
-        }
     }
 }

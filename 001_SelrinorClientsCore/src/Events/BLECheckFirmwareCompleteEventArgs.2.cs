@@ -7,11 +7,7 @@ namespace Selrinor.Clients.Core.Events
     /// </summary>
     public delegate void BLECheckFirmwareCompleteEvent(object sender, BLECheckFirmwareCompleteEventArgs e);
 
-    public class BLECheckFirmwareCompleteEventArgs : EventArgs
+    public partial class BLECheckFirmwareCompleteEventArgs : EventArgs
     {
-        public BLECheckFirmwareCompleteEventArgs()
-        {
-
-        }
     }
 }

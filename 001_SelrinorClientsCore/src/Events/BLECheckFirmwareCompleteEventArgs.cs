@@ -5,7 +5,7 @@ namespace Selrinor.Clients.Core.Events
     /// <summary>
     /// It carries no result; the event type alone signals completion.
     /// </summary>
-    public class BLECheckFirmwareCompleteEventArgs : EventArgs
+    public partial class BLECheckFirmwareCompleteEventArgs : EventArgs
     {
         public BLECheckFirmwareCompleteEventArgs()
         {

@@ -7,11 +7,7 @@ namespace Selrinor.Clients.Core.Events
     /// </summary>
     public delegate void BLECheckFirmwareFailedEvent(object sender, BLECheckFirmwareFailedEventArgs e);
 
-    public class BLECheckFirmwareFailedEventArgs : EventArgs
+    public partial class BLECheckFirmwareFailedEventArgs : EventArgs
     {
-        public BLECheckFirmwareFailedEventArgs()
-        {
-
-        }
     }
 }

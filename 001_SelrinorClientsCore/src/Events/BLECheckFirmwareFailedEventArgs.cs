@@ -5,7 +5,7 @@ namespace Selrinor.Clients.Core.Events
     /// <summary>
     /// It carries no error detail; the event type alone signals failure.
     /// </summary>
-    public class BLECheckFirmwareFailedEventArgs : EventArgs
+    public partial class BLECheckFirmwareFailedEventArgs : EventArgs
     {
         public BLECheckFirmwareFailedEventArgs()
         {

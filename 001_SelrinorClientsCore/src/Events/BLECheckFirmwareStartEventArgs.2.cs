@@ -7,11 +7,7 @@ namespace Selrinor.Clients.Core.Events
     /// </summary>
     public delegate void BLECheckFirmwareStartEvent(object sender, BLECheckFirmwareStartEventArgs e);
 
-    public class BLECheckFirmwareStartEventArgs : EventArgs
+    public partial class BLECheckFirmwareStartEventArgs : EventArgs
     {
-        public BLECheckFirmwareStartEventArgs()
-        {
-
-        }
     }
 }

@@ -5,7 +5,7 @@ namespace Selrinor.Clients.Core.Events
     /// <summary>
     /// It carries no data; the event type alone marks the start.
     /// </summary>
-    public class BLECheckFirmwareStartEventArgs : EventArgs
+    public partial class BLECheckFirmwareStartEventArgs : EventArgs
     {
         public BLECheckFirmwareStartEventArgs()
         {

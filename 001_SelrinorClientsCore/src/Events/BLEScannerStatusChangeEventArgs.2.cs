@@ -7,7 +7,7 @@ namespace Selrinor.Clients.Core.Events
     /// </summary>
     public delegate void BLEScannerStatusChangeEvent(object sender, BLEScannerStatusChangeEventArgs e);
 
-    public class BLEScannerStatusChangeEventArgs : EventArgs
+    public partial class BLEScannerStatusChangeEventArgs : EventArgs
     {
         public BLEScannerStatusChangeEventArgs()
         {

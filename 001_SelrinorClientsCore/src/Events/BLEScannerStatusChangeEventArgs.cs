@@ -5,7 +5,7 @@ namespace Selrinor.Clients.Core.Events
     /// <summary>
     /// ScannerSetting is set only in the constructor, and no range is checked.
     /// </summary>
-    public class BLEScannerStatusChangeEventArgs : EventArgs
+    public partial class BLEScannerStatusChangeEventArgs : EventArgs
     {
         public BLEScannerStatusChangeEventArgs(int scanSetting)
         {

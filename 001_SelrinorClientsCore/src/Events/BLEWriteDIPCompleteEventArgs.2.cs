@@ -7,11 +7,7 @@ namespace Selrinor.Clients.Core.Events
     /// </summary>
     public delegate void BLEWriteDIPCompleteEvent(object sender, BLEWriteDIPCompleteEventArgs e);
 
-    public class BLEWriteDIPCompleteEventArgs : EventArgs
+    public partial class BLEWriteDIPCompleteEventArgs : EventArgs
     {
-        public BLEWriteDIPCompleteEventArgs()
-        {
-
-        }
     }
 }

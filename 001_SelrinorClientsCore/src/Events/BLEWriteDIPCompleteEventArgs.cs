@@ -4,7 +4,7 @@ namespace Selrinor.Clients.Core.Events
     /// <summary>
     /// It carries no data; the event type alone signals completion.
     /// </summary>
-    public class BLEWriteDIPCompleteEventArgs : EventArgs
+    public partial class BLEWriteDIPCompleteEventArgs : EventArgs
     {
         public BLEWriteDIPCompleteEventArgs()
         {

@@ -7,11 +7,7 @@ namespace Selrinor.Clients.Core.Events
     /// </summary>
     public delegate void OTAUImageTransferCompleteEvent(object sender, OTAUImageTransferCompleteEventArgs e);
 
-    public class OTAUImageTransferCompleteEventArgs : EventArgs
+    public partial class OTAUImageTransferCompleteEventArgs : EventArgs
     {
-        public OTAUImageTransferCompleteEventArgs()
-        {
-
-        }
     }
 }

@@ -4,7 +4,7 @@ namespace Selrinor.Clients.Core.Events
     /// <summary>
     /// It carries no data; the event type alone signals completion.
     /// </summary>
-    public class OTAUImageTransferCompleteEventArgs : EventArgs
+    public partial class OTAUImageTransferCompleteEventArgs : EventArgs
     {
         public OTAUImageTransferCompleteEventArgs()
         {

@@ -7,11 +7,7 @@ namespace Selrinor.Clients.Core.Events
     /// </summary>
     public delegate void OTAUImageTransferErrorEvent(object sender, OTAUImageTransferErrorEventArgs e);
 
-    public class OTAUImageTransferErrorEventArgs : EventArgs
+    public partial class OTAUImageTransferErrorEventArgs : EventArgs
     {
-        public OTAUImageTransferErrorEventArgs()
-        {
-
-        }
     }
 }

@@ -4,7 +4,7 @@ namespace Selrinor.Clients.Core.Events
     /// <summary>
     /// It carries no error detail; the event type alone signals it.
     /// </summary>
-    public class OTAUImageTransferErrorEventArgs : EventArgs
+    public partial class OTAUImageTransferErrorEventArgs : EventArgs
     {
         public OTAUImageTransferErrorEventArgs()
         {

@@ -7,11 +7,7 @@ namespace Selrinor.Clients.Core.Events
     /// </summary>
     public delegate void OTAUImageTransferPercentEvent(object sender, OTAUImageTransferPercentEventArgs e);
 
-    public class OTAUImageTransferPercentEventArgs : EventArgs
+    public partial class OTAUImageTransferPercentEventArgs : EventArgs
     {
-        public OTAUImageTransferPercentEventArgs()
-        {
-        
-        }
     }
 }

@@ -1,7 +1,7 @@
 using System;
 namespace Selrinor.Clients.Core.Events
 {
-    public class OTAUImageTransferPercentEventArgs : EventArgs
+    public partial class OTAUImageTransferPercentEventArgs : EventArgs
     {
         public OTAUImageTransferPercentEventArgs()
         {

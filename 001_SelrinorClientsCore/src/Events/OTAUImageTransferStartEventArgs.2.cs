@@ -7,11 +7,7 @@ namespace Selrinor.Clients.Core.Events
     /// </summary>
     public delegate void OTAUImageTransferStartEvent(object sender, OTAUImageTransferStartEventArgs e);
 
-    public class OTAUImageTransferStartEventArgs : EventArgs
+    public partial class OTAUImageTransferStartEventArgs : EventArgs
     {
-        public OTAUImageTransferStartEventArgs()
-        {
-
-        }
     }
 }

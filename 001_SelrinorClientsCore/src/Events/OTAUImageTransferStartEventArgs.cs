@@ -4,7 +4,7 @@ namespace Selrinor.Clients.Core.Events
     /// <summary>
     /// It carries no data; the event type alone marks the start.
     /// </summary>
-    public class OTAUImageTransferStartEventArgs : EventArgs
+    public partial class OTAUImageTransferStartEventArgs : EventArgs
     {
         public OTAUImageTransferStartEventArgs()
         {

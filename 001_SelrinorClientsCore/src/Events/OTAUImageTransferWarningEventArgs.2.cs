@@ -7,11 +7,7 @@ namespace Selrinor.Clients.Core.Events
     /// </summary>
     public delegate void OTAUImageTransferWarningEvent(object sender, OTAUImageTransferWarningEventArgs e);
 
-    public class OTAUImageTransferWarningEventArgs : EventArgs
+    public partial class OTAUImageTransferWarningEventArgs : EventArgs
     {
-        public OTAUImageTransferWarningEventArgs()
-        {
-
-        }
     }
 }

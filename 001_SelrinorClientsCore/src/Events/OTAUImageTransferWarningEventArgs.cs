@@ -4,7 +4,7 @@ namespace Selrinor.Clients.Core.Events
     /// <summary>
     /// It carries no warning detail; the event type alone signals it.
     /// </summary>
-    public class OTAUImageTransferWarningEventArgs : EventArgs
+    public partial class OTAUImageTransferWarningEventArgs : EventArgs
     {
         public OTAUImageTransferWarningEventArgs()
         {

@@ -7,11 +7,7 @@ namespace Selrinor.Clients.Core.Events
     /// </summary>
     public delegate void OTAUImageVerifyCompleteEvent(object sender, OTAUImageVerifyCompleteEventArgs e);
 
-    public class OTAUImageVerifyCompleteEventArgs : EventArgs
+    public partial class OTAUImageVerifyCompleteEventArgs : EventArgs
     {
-        public OTAUImageVerifyCompleteEventArgs()
-        {
-
-        }
     }
 }

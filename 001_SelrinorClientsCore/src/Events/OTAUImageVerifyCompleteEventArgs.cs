@@ -4,7 +4,7 @@ namespace Selrinor.Clients.Core.Events
     /// <summary>
     /// It carries no data; the event type alone signals completion.
     /// </summary>
-    public class OTAUImageVerifyCompleteEventArgs : EventArgs
+    public partial class OTAUImageVerifyCompleteEventArgs : EventArgs
     {
         public OTAUImageVerifyCompleteEventArgs()
         {

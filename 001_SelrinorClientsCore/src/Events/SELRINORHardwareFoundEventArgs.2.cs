@@ -7,7 +7,7 @@ namespace Selrinor.Clients.Core.Events
     /// </summary>
     public delegate void SELRINORHardwareFoundEvent(object sender, SELRINORHardwareFoundEventArgs e);
 
-    public class SELRINORHardwareFoundEventArgs : EventArgs
+    public partial class SELRINORHardwareFoundEventArgs : EventArgs
     {
         public SELRINORHardwareFoundEventArgs()
         {

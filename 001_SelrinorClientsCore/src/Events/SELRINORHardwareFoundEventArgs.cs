@@ -7,7 +7,7 @@ namespace Selrinor.Clients.Core.Events
     /// <summary>
     /// Device is set only in the constructor and is not checked for null.
     /// </summary>
-    public class SELRINORHardwareFoundEventArgs : EventArgs
+    public partial class SELRINORHardwareFoundEventArgs : EventArgs
     {
         public SELRINORHardwareFoundEventArgs(IDevice device)
         {

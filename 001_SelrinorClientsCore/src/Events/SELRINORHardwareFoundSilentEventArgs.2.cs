@@ -7,7 +7,7 @@ namespace Selrinor.Clients.Core.Events
     /// </summary>
     public delegate void SELRINORHardwareFoundSilentEvent(object sender, SELRINORHardwareFoundSilentEventArgs e);
 
-    public class SELRINORHardwareFoundSilentEventArgs : EventArgs
+    public partial class SELRINORHardwareFoundSilentEventArgs : EventArgs
     {
         public SELRINORHardwareFoundSilentEventArgs()
         {

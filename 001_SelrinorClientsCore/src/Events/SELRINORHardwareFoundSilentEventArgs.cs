@@ -8,7 +8,7 @@ namespace Selrinor.Clients.Core.Events
     /// It has the same payload as SELRINORHardwareFoundEventArgs, but it is a separate type so
     /// handlers can tell the two apart.
     /// </summary>
-    public class SELRINORHardwareFoundSilentEventArgs : EventArgs
+    public partial class SELRINORHardwareFoundSilentEventArgs : EventArgs
     {
         public SELRINORHardwareFoundSilentEventArgs(IDevice device)
         {

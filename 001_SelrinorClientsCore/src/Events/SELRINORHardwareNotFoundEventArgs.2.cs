@@ -7,7 +7,7 @@ namespace Selrinor.Clients.Core.Events
     /// </summary>
     public delegate void SELRINORHardwareNotFoundEvent(object sender, SELRINORHardwareNotFoundEventArgs e);
 
-    public class SELRINORHardwareNotFoundEventArgs : EventArgs
+    public partial class SELRINORHardwareNotFoundEventArgs : EventArgs
     {
         public SELRINORHardwareNotFoundEventArgs()
         {

@@ -5,7 +5,7 @@ namespace Selrinor.Clients.Core.Events
     /// <summary>
     /// IsFirstScan is set only in the constructor; handlers cannot change it.
     /// </summary>
-    public class SELRINORHardwareNotFoundEventArgs : EventArgs
+    public partial class SELRINORHardwareNotFoundEventArgs : EventArgs
     {
         public SELRINORHardwareNotFoundEventArgs(bool isfirstScan)
         {

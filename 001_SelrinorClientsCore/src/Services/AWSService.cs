@@ -165,8 +165,8 @@ namespace Selrinor.Clients.Core.Services
             try
             {
                 _analyticsmanager.TrackEvent(EventCategory.Firmware, "DownloadFile", _trasferutildownloadreq.Key);
-                // Start is raised before the transfer begins, so listeners may see Start with no
-                // Complete when the download throws.
+                // Start is raised before the transfer begins; a download that throws raises
+                // Failed instead of Complete.
                 AWSDownloadStart(new AWSDownloadStartEventArgs());
                 await _transferutil.DownloadAsync(_trasferutildownloadreq);
                 // Only reached when DownloadAsync finishes without throwing; any exception leaves
@@ -175,6 +175,7 @@ namespace Selrinor.Clients.Core.Services
             }
             catch (Exception)
             {
+                AWSDownloadFailed(new AWSDownloadFailedEventArgs());
             }
            
 

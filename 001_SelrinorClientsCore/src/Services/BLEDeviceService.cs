@@ -472,13 +472,12 @@ namespace Selrinor.Clients.Core.Services
                                 if (outMessage.SequenceId % 200 == 0)
                                 {
                                     // Percent is computed only on every 200th sequence, e.g.
-                                    // sequence 400 of 1000 packets gives (400/1000)*100 = 40. A
-                                    // final sequence that is a multiple of 200 takes this branch,
-                                    // so the completion events below are not raised for it.
+                                    // sequence 400 of 1000 packets gives (400/1000)*100 = 40.
                                     var percentage = (int)(((double)(outMessage.SequenceId) / (double)(_packetdata.Count())) * 100);
                                     OTAUImageTransferPercent(new OTAUImageTransferPercentEventArgs() { Percentage = percentage });
                                 }
-                                else if (outMessage.SequenceId >= _packetdata.Count())
+
+                                if (outMessage.SequenceId >= _packetdata.Count())
                                 {
                                     // This is for finishing the OTAU file upload
 

@@ -1,4 +1,5 @@
 using Selrinor.Clients.Core.Events;
+using Selrinor.Clients.Core.Enums;
 using Selrinor.Clients.Core.Helpers;
 using Plugin.BLE;
 using Plugin.BLE.Abstractions.Contracts;

@@ -9,7 +9,6 @@ using Selrinor.Clients.Core.Models;
 using Selrinor.Clients.Core.Effects;
 using Plugin.BLE.Abstractions.EventArgs;
 using Plugin.BLE.Abstractions.Exceptions;
-using Selrinor.Clients.Core.Utilities;
 using Plugin.Settings.Abstractions;
 using Selrinor.Clients.Core.Events;
 using Selrinor.Clients.Core.Helpers;

@@ -25,7 +25,7 @@ namespace Selrinor.Clients.Core.Services
         event SELRINORHardwareFoundSilentEvent OnSELRINORHardwareFoundSilent;
         event SELRINORHardwareNotFoundEvent OnSELRINORHardwareNotFound;
 
-        Task StartScan(bool silentScan, bool firsttime);
+        Task StartScan(bool issilentscan, bool isnewpairing = false);
     }
 
 }

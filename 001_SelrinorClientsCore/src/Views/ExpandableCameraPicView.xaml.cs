@@ -6,7 +6,6 @@ using Selrinor.Clients.Core.ViewModels.Base;
 using System.Windows.Input;
 using Selrinor.Clients.Core.Helpers;
 using FFImageLoading;
-using Selrinor.Clients.Core.Services.DeviceServices;
 using Xamarin.Forms;
 
 

@@ -1,7 +1,6 @@
 using Selrinor.Clients.Core.Enums;
 using Selrinor.Clients.Core.Helpers;
 using Selrinor.Clients.Core.Services;
-using Selrinor.Clients.Core.Services.DeviceServices;
 using Selrinor.Clients.Core.ViewModels;
 using Selrinor.Clients.Core.ViewModels.SELRINOR;
 using Selrinor.Clients.Core.ViewModels.Base;

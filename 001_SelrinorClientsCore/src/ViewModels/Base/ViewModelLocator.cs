@@ -3,6 +3,7 @@ using Selrinor.Clients.Core.DataServices.Base;
 using Selrinor.Clients.Core.Helpers;
 using Selrinor.Clients.Core.Services;
 using Unity;
+using Unity.Lifetime;
 using Xamarin.Forms;
 
 namespace Selrinor.Clients.Core.ViewModels.Base

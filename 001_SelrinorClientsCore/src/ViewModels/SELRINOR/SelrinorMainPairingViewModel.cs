@@ -12,7 +12,7 @@ using Selrinor.Clients.Core.ViewModels.Base;
 using Selrinor.Clients.Core.Events;
 using Selrinor.Clients.Core.Models;
 using Selrinor.Clients.Core.Resources;
-using Selrinor.Clients.Core.Enum;
+using Selrinor.Clients.Core.Enums;
 using Selrinor.Clients.Core.Helpers;
 
 using Plugin.Permissions;
@@ -90,7 +90,7 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
             // The verify dialog from the transfer-complete step is swapped for an indeterminate
             // rebooting dialog. It stays open until a device is found again and the silent-found
             // handler hides it.
-            DependencyService.Get<IPlatformSpecificInterface>().ShowProgressDialog(indeter: true, message: AppResources.ota_rebooting_message);
+            DependencyService.Get<IPlatformSpecificInterface>().ShowProgressDialog(showspinneronly: true, title: AppResources.ota_rebooting_message);
 
             // Waits a fixed ten seconds before scanning again, so the device has time to reboot
             // before the silent scan looks for it.
@@ -124,7 +124,7 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
             _analyticsmanager.TrackEvent(EventCategory.OTAU, "Transfer", "Completed");
 
             //this indicates that completion of file sent but need to wait to see if device actually flips to target app
-            DependencyService.Get<IPlatformSpecificInterface>().ShowProgressDialog(indeter: true, message: AppResources.ota_verifying_message);
+            DependencyService.Get<IPlatformSpecificInterface>().ShowProgressDialog(showspinneronly: true, title: AppResources.ota_verifying_message);
         }
 
         /// <summary>
@@ -164,7 +164,7 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
             // Runs when the firmware check begins; the indeterminate dialog stays up until the
             // failed or complete handler hides it.
             _analyticsmanager.TrackEvent(EventCategory.Firmware, "Check", "Start");
-            DependencyService.Get<IPlatformSpecificInterface>().ShowProgressDialog(indeter: true, message: AppResources.ota_looking_for_update_text);
+            DependencyService.Get<IPlatformSpecificInterface>().ShowProgressDialog(showspinneronly: true, title: AppResources.ota_looking_for_update_text);
         }
 
         /// <summary>
@@ -195,10 +195,10 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
                 DependencyService.Get<IPlatformSpecificInterface>().ShowConfirmDialog(
                     title: AppResources.ota_popup_title,
                     message: AppResources.ota_popup_text,
-                    postext: AppResources.update_text,
-                    negtext: AppResources.skip_text,
-                    posCall: () => DownloadFirmware(),
-                    negCall: () => NavigateToStepTwo()
+                    okbuttonText: AppResources.update_text,
+                    cancelbuttonText: AppResources.skip_text,
+                    okAction: () => DownloadFirmware(),
+                    cancelAction: () => NavigateToStepTwo()
                 );
 
             }
@@ -215,9 +215,20 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
         private void AWSS3_OnAWSDownloadStart(object sender, AWSDownloadStartEventArgs e)
         {
             _analyticsmanager.TrackEvent(EventCategory.Firmware, "Download", "Start");
-            DependencyService.Get<IPlatformSpecificInterface>().ShowProgressDialog(indeter: true, message: AppResources.ota_downloading_firmware_text);
+            DependencyService.Get<IPlatformSpecificInterface>().ShowProgressDialog(showspinneronly: true, title: AppResources.ota_downloading_firmware_text);
         }
 
+
+        /// <summary>
+        /// A failed download ends like a transfer error: the user acknowledges and setup moves
+        /// on to step two.
+        /// </summary>
+        private void AWSS3_OnAWSDownloadFailed(object sender, AWSDownloadFailedEventArgs e)
+        {
+            _analyticsmanager.TrackEvent(EventCategory.Firmware, "Download", "Failed");
+            DependencyService.Get<IPlatformSpecificInterface>().HideProgressDialog();
+            DependencyService.Get<IPlatformSpecificInterface>().ShowConfirmDialog("Error", AppResources.ota_update_error, AppResources.ok_text, () => NavigateToStepTwo());
+        }
 
         /// <summary>
         /// Bootloading starts only after the download completes, because it needs the local file.
@@ -237,11 +248,11 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
         private void Bletooth_OnBLEScannerStatusChange(object sender, BLEScannerStatusChangeEventArgs e)
         {
 
-            // Only the Started state is handled here. Other states leave any open dialog for the
+            // Only the Scanning state is handled here. Other states leave any open dialog for the
             // found or not-found handlers to close.
-            if (e.ScannerSetting == BLEScannerStatusChange.Started)
+            if (e.ScannerSetting == BLEScannerStatus.Scanning)
             {
-                DependencyService.Get<IPlatformSpecificInterface>().ShowProgressDialog(indeter: true, message: AppResources.pairing_loading_text);
+                DependencyService.Get<IPlatformSpecificInterface>().ShowProgressDialog(showspinneronly: true, title: AppResources.pairing_loading_text);
             }
 
         }
@@ -378,7 +389,7 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
                     case PermissionStatus.Unknown:
                         break;
                     default:
-                        DependencyService.Get<IPlatformSpecificInterface>().ShowConfirmDialog("Warning", "App will not work properly if you denied the permission", AppResources.ok_text);
+                        DependencyService.Get<IPlatformSpecificInterface>().ShowConfirmDialog("Warning", "App will not work properly if you denied the permission", AppResources.ok_text, null);
                         break;
                 }
 
@@ -451,6 +462,7 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
 
             _awsservice.OnAWSDownloadComplete += AWSS3_OnAWSDownloadComplete;
             _awsservice.OnAWSDownloadStart += AWSS3_OnAWSDownloadStart;
+            _awsservice.OnAWSDownloadFailed += AWSS3_OnAWSDownloadFailed;
 
             _bledeviceservice.OnBLECheckFirmwareStart += BLEDevice_OnBLECheckFirmwareStart;
             _bledeviceservice.OnBLECheckFirmwareFailed += BLEDevice_OnBLECheckFirmwareFailed;
@@ -479,6 +491,7 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
 
             _awsservice.OnAWSDownloadComplete -= AWSS3_OnAWSDownloadComplete;
             _awsservice.OnAWSDownloadStart -= AWSS3_OnAWSDownloadStart;
+            _awsservice.OnAWSDownloadFailed -= AWSS3_OnAWSDownloadFailed;
 
             _bledeviceservice.OnBLECheckFirmwareStart -= BLEDevice_OnBLECheckFirmwareStart;
             _bledeviceservice.OnBLECheckFirmwareFailed -= BLEDevice_OnBLECheckFirmwareFailed;

@@ -89,7 +89,7 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
 						//Bluetooth must be turned on
 						if (!CrossBluetoothLE.Current.IsOn)
 						{
-							DependencyService.Get<IPlatformSpecificInterface>().ShowConfirmDialog("Bluetooth", AppResources.safety_bluetooth_turnon, AppResources.ok_text);
+							DependencyService.Get<IPlatformSpecificInterface>().ShowConfirmDialog("Bluetooth", AppResources.safety_bluetooth_turnon, AppResources.ok_text, null);
 						}
 						else
 						{

@@ -9,7 +9,7 @@ using FFImageLoading;
 
 using Selrinor.Clients.Core.Services;
 using Selrinor.Clients.Core.ViewModels.Base;
-using Selrinor.Clients.Core.Enum;
+using Selrinor.Clients.Core.Enums;
 using Selrinor.Clients.Core.Models;
 using Selrinor.Clients.Core.Resources;
 using Selrinor.Clients.Core.DataServices.Base;

@@ -8,7 +8,7 @@ using Selrinor.Clients.Core.Services;
 using Selrinor.Clients.Core.ViewModels.Base;
 using Selrinor.Clients.Core.Models;
 using Selrinor.Clients.Core.DataServices.Base;
-using Selrinor.Clients.Core.Enum;
+using Selrinor.Clients.Core.Enums;
 using Selrinor.Clients.Core.Resources;
 using Selrinor.Clients.Core.Helpers;
 

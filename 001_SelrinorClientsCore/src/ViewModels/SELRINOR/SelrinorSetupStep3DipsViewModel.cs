@@ -112,8 +112,7 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
             // The back arrow is hidden during the write so the user cannot leave while it is in
             // progress.
             IsBackArrowVisible = false;
-            // A handler is added on every call and never removed, so repeated writes add more
-            // handlers and each completion shows one dialog per handler.
+            // Added for this write only; the handler removes itself when the write completes.
             _bledeviceservice.OnBLEWriteDIPComplete += BLEDevice_OnBLEWriteDIPComplete;            
             DependencyService.Get<IPlatformSpecificInterface>().ShowProgressDialog(true, AppResources.programming_loading_text);
 
@@ -148,6 +147,7 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
         /// </summary>
         private void BLEDevice_OnBLEWriteDIPComplete(object sender, BLEWriteDIPCompleteEventArgs e)
         {
+            _bledeviceservice.OnBLEWriteDIPComplete -= BLEDevice_OnBLEWriteDIPComplete;
             DependencyService.Get<IPlatformSpecificInterface>().HideProgressDialog();
             DependencyService.Get<IPlatformSpecificInterface>().ShowConfirmDialog("Success", AppResources.programming_successful_message, AppResources.ok_text, NavigateToStepFour);
         }
