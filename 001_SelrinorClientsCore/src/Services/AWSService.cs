@@ -114,10 +114,10 @@ namespace Selrinor.Clients.Core.Services
 
                     }
 
-                    // S3 returns at most one page per call; the continuation token is carried
+                    // S3 returns at most one page per call; the next continuation token is carried
                     // forward until IsTruncated is false, and clearing the request ends the loop.
                     if (listObjectResponse.IsTruncated)
-                        listObjectRequest.ContinuationToken = listObjectResponse.ContinuationToken;
+                        listObjectRequest.ContinuationToken = listObjectResponse.NextContinuationToken;
                     else
                         listObjectRequest = null;
 
