@@ -5,6 +5,8 @@ using Java.Lang;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ResolutionGroupName("Selrinor")]
+[assembly: ExportEffect(typeof(ButtonNotAllCapsEffect), "ButtonNotAllCapsEffect")]
 namespace Selrinor.Clients.Droid.Effects
 {
     /// <summary>
@@ -12,6 +14,14 @@ namespace Selrinor.Clients.Droid.Effects
     /// </summary>
     public class ButtonNotAllCapsEffect : PlatformEffect
     {
+        /// <summary>
+        /// Turn off all-caps on the native button
+        /// </summary>
+        protected override void OnAttached()
+        {
+            (Control as Android.Widget.Button)?.SetAllCaps(false);
+        }
+
         /// <summary>
         /// Unhook events
         /// </summary>
