@@ -1,0 +1,74 @@
+using System;
+using System.Linq;
+using Android.App;
+using AndroidHUD;
+using Selrinor.Clients.Core.Services;
+using Selrinor.Clients.Core.ViewModels.Base;
+using Selrinor.Launcher;
+using Xamarin.Forms;
+using Xunit;
+
+namespace Selrinor.Tests
+{
+    /// <summary>
+    /// Starts the app once, as the launcher does, and drives it as a user would: through typed
+    /// launcher lines, and to reach a screen, through the app's own NavigationService.
+    /// </summary>
+    public static class AppDriver
+    {
+        public static void Start()
+        {
+            TestEnvironment.EnsureStarted();
+            Host.Start();
+        }
+
+        /// <summary>
+        /// Closes what an earlier test left open and shows the page of the given view model.
+        /// </summary>
+        public static void Show<TViewModel>(object parameter = null) where TViewModel : ViewModelBase
+        {
+            Start();
+            CloseDialogs();
+            Host.OnMain(() => { ViewModelLocator.Instance.Resolve<INavigationService>().NavigateToAsync<TViewModel>(parameter); });
+            WaitForPage(typeof(TViewModel).Name.Replace("ViewModel", "Page"));
+        }
+
+        public static void CloseDialogs()
+        {
+            Host.OnMain(() =>
+            {
+                while (AlertDialog.Current != null)
+                    AlertDialog.Current.Dismiss();
+                if (AndHUD.Shared.CurrentDialog?.IsShowing == true)
+                    AndHUD.Shared.CurrentDialog.Dismiss();
+            });
+        }
+
+        public static void Run(params string[] lines)
+        {
+            foreach (var line in lines)
+                Host.Run(line);
+        }
+
+        public static void WaitForPage(string pageName, int timeoutMs = 15000)
+        {
+            Assert.True(Host.WaitFor(() => Host.CurrentPage?.GetType().Name == pageName, timeoutMs),
+                "expected " + pageName + ", showing " + Host.CurrentPage?.GetType().Name);
+        }
+
+        /// <summary>
+        /// Waits for an open dialog whose title or message holds the text, and returns it.
+        /// </summary>
+        public static AlertDialog WaitForDialog(string text, int timeoutMs = 15000)
+        {
+            Assert.True(Host.WaitFor(() => AlertDialog.Current != null && ((AlertDialog.Current.Title ?? "") + (AlertDialog.Current.Message ?? "")).Contains(text), timeoutMs),
+                "expected a dialog with \"" + text + "\", open: " + AlertDialog.Current);
+            return AlertDialog.Current;
+        }
+
+        public static bool Printed(int mark, string text)
+        {
+            return Host.LinesSince(mark).Any(l => l.Contains(text));
+        }
+    }
+}
