@@ -18,12 +18,9 @@ namespace Selrinor.Clients.Core.DataServices
             return GetWithTokenAsync<TResult>(uri, null);
         }
 
-        public async Task<TResult> GetWithTokenAsync<TResult>(string uri, string access_token)
+        public Task<TResult> GetWithTokenAsync<TResult>(string uri, string access_token)
         {
-            using (var httpClient = CreateHttpClient(access_token))
-            {
-                return await ReadResponseAsync<TResult>(await httpClient.GetAsync(uri));
-            }
+            return SendAsync<TResult>(HttpMethod.Get, uri, access_token, null);
         }
 
         public Task<TResult> PostAsync<TResult>(string uri, TResult data)
@@ -36,12 +33,9 @@ namespace Selrinor.Clients.Core.DataServices
             return PostWithTokenAsync<TRequest, TResult>(uri, null, data);
         }
 
-        public async Task<TResult> PostWithTokenAsync<TRequest, TResult>(string uri, string access_token, TRequest data)
+        public Task<TResult> PostWithTokenAsync<TRequest, TResult>(string uri, string access_token, TRequest data)
         {
-            using (var httpClient = CreateHttpClient(access_token))
-            {
-                return await ReadResponseAsync<TResult>(await httpClient.PostAsync(uri, CreateContent(data)));
-            }
+            return SendAsync<TResult>(HttpMethod.Post, uri, access_token, CreateContent(data));
         }
 
         public Task<TResult> PutAsync<TResult>(string uri, TResult data)
@@ -54,23 +48,23 @@ namespace Selrinor.Clients.Core.DataServices
             return PutWithTokenAsync<TRequest, TResult>(uri, null, data);
         }
 
-        public async Task<TResult> PutWithTokenAsync<TRequest, TResult>(string uri, string access_token, TRequest data)
+        public Task<TResult> PutWithTokenAsync<TRequest, TResult>(string uri, string access_token, TRequest data)
         {
-            using (var httpClient = CreateHttpClient(access_token))
-            {
-                return await ReadResponseAsync<TResult>(await httpClient.PutAsync(uri, CreateContent(data)));
-            }
+            return SendAsync<TResult>(HttpMethod.Put, uri, access_token, CreateContent(data));
         }
 
-        private HttpClient CreateHttpClient(string access_token)
+        private async Task<TResult> SendAsync<TResult>(HttpMethod method, string uri, string access_token, HttpContent content)
         {
-            var httpClient = new HttpClient();
-            httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-            if (!string.IsNullOrEmpty(access_token))
+            using (var httpClient = new HttpClient())
+            using (var request = new HttpRequestMessage(method, uri) { Content = content })
             {
-                httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", access_token);
+                request.Headers.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+                if (!string.IsNullOrEmpty(access_token))
+                {
+                    request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", access_token);
+                }
+                return await ReadResponseAsync<TResult>(await httpClient.SendAsync(request));
             }
-            return httpClient;
         }
 
         private StringContent CreateContent<TRequest>(TRequest data)
