@@ -30,7 +30,7 @@ namespace Selrinor.Tests
             Start();
             CloseDialogs();
             Host.OnMain(() => { ViewModelLocator.Instance.Resolve<INavigationService>().NavigateToAsync<TViewModel>(parameter); });
-            WaitForPage(typeof(TViewModel).Name.Replace("ViewModel", "Page"));
+            Assert.True(Host.WaitFor(() => Host.CurrentPage?.BindingContext is TViewModel), "expected the page of " + typeof(TViewModel).Name);
         }
 
         public static void CloseDialogs()

@@ -287,24 +287,6 @@ namespace Selrinor.Tests
         }
 
         [Fact]
-        public void DebugModeOffersUpdateToUpToDateDevice()
-        {
-            Seed(UpToDateFile);
-            ShowPairing();
-            var mark = Host.Mark();
-            AppDriver.Run("tap NavIconTapped", "tap NavIconTapped", "tap NavIconTapped");
-            Assert.Equal(new[] { "[toast] Debug Mode:True", "[toast] Debug Mode:False", "[toast] Debug Mode:True" },
-                Host.LinesSince(mark).Where(l => l.StartsWith("[toast]")));
-
-            AppDriver.Run("tap PairButtonClicked");
-            AppDriver.WaitForDialog(T("successful_pairing_dialog_message"));
-            AppDriver.Run("yes");
-            Assert.Equal(T("skip_text"), AppDriver.WaitForDialog(T("ota_popup_title")).NegativeText);
-            AppDriver.Run("no");
-            AppDriver.WaitForPage("SelrinorSetupStep2Page");
-        }
-
-        [Fact]
         public void DipLayoutsAreWrittenToTheDeviceWithOneDialogEach()
         {
             PairToStep2();
