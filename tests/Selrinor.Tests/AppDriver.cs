@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Resources;
 using Android.App;
 using AndroidHUD;
 using Selrinor.Clients.Core.Services;
@@ -16,6 +17,8 @@ namespace Selrinor.Tests
     /// </summary>
     public static class AppDriver
     {
+        private static readonly ResourceManager Texts = new ResourceManager("Selrinor.Clients.Core.Resources.AppResources", typeof(Selrinor.Clients.Core.App).Assembly);
+
         public static void Start()
         {
             TestEnvironment.EnsureStarted();
@@ -64,6 +67,14 @@ namespace Selrinor.Tests
             Assert.True(Host.WaitFor(() => AlertDialog.Current != null && ((AlertDialog.Current.Title ?? "") + (AlertDialog.Current.Message ?? "")).Contains(text), timeoutMs),
                 "expected a dialog with \"" + text + "\", open: " + AlertDialog.Current);
             return AlertDialog.Current;
+        }
+
+        /// <summary>
+        /// A text of the app's AppResources.resx.
+        /// </summary>
+        public static string Text(string key)
+        {
+            return Texts.GetString(key);
         }
 
         public static bool Printed(int mark, string text)

@@ -29,8 +29,6 @@ namespace Selrinor.Tests
         const string UpToDateFile = "selrinor_01_00_00.bin";
         const string NewerFile = "selrinor_01_00_01.bin";
 
-        static readonly ResourceManager Texts = new ResourceManager("Selrinor.Clients.Core.Resources.AppResources", typeof(Selrinor.Clients.Core.App).Assembly);
-
         // The settings these tests change; each test gets them as below and the earlier values back.
         static readonly string[] Settings = { "SELRINOR_BLE_DEVICE", "SELRINOR_BLE_FIRMWARE", "SELRINOR_BLE_OTA_STATUS", "SELRINOR_PERMISSION", "SELRINOR_PICK_PHOTO", "SELRINOR_BLUETOOTH" };
 
@@ -61,7 +59,7 @@ namespace Selrinor.Tests
 
         static string T(string key)
         {
-            return Texts.GetString(key);
+            return AppDriver.Text(key);
         }
 
         static string PersonalFile(string name)

@@ -27,14 +27,12 @@ namespace Selrinor.Tests
     /// </summary>
     internal static class ScreenSteps
     {
-        static readonly ResourceManager Resources = new ResourceManager("Selrinor.Clients.Core.Resources.AppResources", typeof(App).Assembly);
-
         /// <summary>
         /// A text of AppResources.resx.
         /// </summary>
         public static string R(string key)
         {
-            return Resources.GetString(key, CultureInfo.InvariantCulture);
+            return AppDriver.Text(key);
         }
 
         public static void Tap(string name, string expectedPage)
