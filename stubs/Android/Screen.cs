@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 
 namespace Android
 {
-    internal static class Screen
+    public static class Screen
     {
         public static void Print(string line)
         {

@@ -20,12 +20,12 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Text;
-using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using Android.App;
 using Android.OS;
 using AndroidHUD;
+using static Android.Screen;
 using Plugin.BLE.Simulation;
 using Xamarin.Forms;
 using Activity = Android.App.Activity;
@@ -437,14 +437,6 @@ namespace Selrinor.Launcher
             var dialog = AlertDialog.Current;
             if (dialog != null)
                 Print("[show] " + (dialog.Items != null ? "sheet " : "dialog ") + dialog);
-        }
-
-        /// <summary>
-        /// One line per thing shown: line breaks inside a text become spaces.
-        /// </summary>
-        private static void Print(string line)
-        {
-            Console.WriteLine(Regex.Replace(line, @"\s*[\r\n]+\s*", " "));
         }
 
         /// <summary>

@@ -63,8 +63,7 @@ namespace Realms
     }
 
     /// <summary>
-    /// Commit saves the changes; disposing without a commit puts back the values the objects had
-    /// when the write began.
+    /// Commit saves the changes; disposing ends the write.
     /// </summary>
     public class Transaction : IDisposable
     {
@@ -110,8 +109,6 @@ namespace Realms
         string _fileStamp;
         bool _inWrite;
         int _writerThread;
-        Dictionary<string, List<RealmObject>> _objectsBefore;
-        List<KeyValuePair<RealmObject, JObject>> _valuesBefore;
 
         RealmStore(string path)
         {
@@ -199,9 +196,6 @@ namespace Realms
             {
                 _inWrite = true;
                 _writerThread = Environment.CurrentManagedThreadId;
-                _objectsBefore = _objects.ToDictionary(entry => entry.Key, entry => new List<RealmObject>(entry.Value));
-                _valuesBefore = _objects.Values.SelectMany(list => list)
-                    .Select(obj => new KeyValuePair<RealmObject, JObject>(obj, ObjectJson.Write(obj))).ToList();
             }
         }
 
@@ -215,22 +209,11 @@ namespace Realms
                     {
                         Save();
                     }
-                    else
-                    {
-                        // Classes first read during the write go back to their unread rows.
-                        _objects = _objectsBefore;
-                        foreach (var entry in _valuesBefore)
-                        {
-                            ObjectJson.Fill(entry.Key, entry.Value);
-                        }
-                    }
                 }
                 finally
                 {
                     _inWrite = false;
                     _writerThread = 0;
-                    _objectsBefore = null;
-                    _valuesBefore = null;
                     _writeGate.Release();
                 }
             }

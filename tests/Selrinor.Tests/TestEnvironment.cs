@@ -22,7 +22,6 @@ namespace Selrinor.Tests
         static readonly HttpClient Http = new HttpClient();
         static bool _started;
         static Process _s3rver;
-        static FileStream _inUse;
 
         public static string RepositoryRoot { get; private set; }
 
@@ -40,10 +39,8 @@ namespace Selrinor.Tests
                 }
 
                 RepositoryRoot = FindRepositoryRoot();
-                RemoveEarlierRuns();
                 Home = Path.Combine(Path.GetTempPath(), "selrinor-tests-" + Guid.NewGuid().ToString("N"));
                 Directory.CreateDirectory(Path.Combine(Home, "Documents"));
-                _inUse = new FileStream(Path.Combine(Home, ".in-use"), FileMode.Create, FileAccess.ReadWrite, FileShare.None);
                 Environment.SetEnvironmentVariable("HOME", Home);
 
                 StartS3rver();
@@ -99,28 +96,6 @@ namespace Selrinor.Tests
                 }
             }
             throw new InvalidOperationException("No Selrinor.sln or .git above " + AppContext.BaseDirectory);
-        }
-
-        /// <summary>
-        /// The test host may end before a run's folder is removed at exit; a folder whose .in-use
-        /// file nobody holds any more is left from such a run.
-        /// </summary>
-        static void RemoveEarlierRuns()
-        {
-            foreach (var dir in Directory.GetDirectories(Path.GetTempPath(), "selrinor-tests-*"))
-            {
-                try
-                {
-                    using (new FileStream(Path.Combine(dir, ".in-use"), FileMode.Open, FileAccess.ReadWrite, FileShare.None))
-                    {
-                    }
-                    Directory.Delete(dir, true);
-                }
-                catch (Exception)
-                {
-                    // Still in use by another run, or not one of these folders.
-                }
-            }
         }
 
         static void StartS3rver()
@@ -191,7 +166,6 @@ namespace Selrinor.Tests
                 }
                 if (Home != null)
                 {
-                    _inUse.Dispose();
                     Directory.Delete(Home, true);
                 }
             }
