@@ -27,6 +27,7 @@ using Android.OS;
 using AndroidHUD;
 using static Android.Screen;
 using Plugin.BLE.Simulation;
+using Selrinor.Clients.Core.ViewModels.Base;
 using Xamarin.Forms;
 using Activity = Android.App.Activity;
 using Application = Xamarin.Forms.Application;
@@ -261,6 +262,9 @@ namespace Selrinor.Launcher
             var page = ShownPage();
             if (page == null)
                 return "no page is showing";
+            // A page takes touches once its view model has loaded (InitializeAsync sets IsBusy).
+            if ((page.BindingContext as ViewModelBase)?.IsBusy == true)
+                return page.GetType().Name + " is still loading";
             var name = argument;
             var index = 1;
             var at = argument.LastIndexOf(" @", StringComparison.Ordinal);

@@ -31,6 +31,8 @@ namespace Selrinor.Tests
         public static void Show<TViewModel>(object parameter = null) where TViewModel : ViewModelBase
         {
             Start();
+            // A page left while its view model still loads would attach its handlers after leaving.
+            Assert.True(Host.WaitFor(() => (Host.CurrentPage?.BindingContext as ViewModelBase)?.IsBusy != true));
             CloseDialogs();
             Host.OnMain(() => { ViewModelLocator.Instance.Resolve<INavigationService>().NavigateToAsync<TViewModel>(parameter); });
             Assert.True(Host.WaitFor(() => Host.CurrentPage?.BindingContext is TViewModel), "expected the page of " + typeof(TViewModel).Name);
