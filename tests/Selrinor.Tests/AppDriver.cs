@@ -35,7 +35,7 @@ namespace Selrinor.Tests
             Assert.True(Host.WaitFor(() => (Host.CurrentPage?.BindingContext as ViewModelBase)?.IsBusy != true));
             CloseDialogs();
             Host.OnMain(() => { ViewModelLocator.Instance.Resolve<INavigationService>().NavigateToAsync<TViewModel>(parameter); });
-            Assert.True(Host.WaitFor(() => Host.CurrentPage?.BindingContext is TViewModel), "expected the page of " + typeof(TViewModel).Name);
+            Assert.True(Host.WaitFor(() => Host.CurrentPage?.BindingContext is TViewModel shown && !shown.IsBusy), "expected the loaded page of " + typeof(TViewModel).Name);
         }
 
         public static void CloseDialogs()

@@ -81,19 +81,12 @@ namespace Selrinor.Tests
             _seeded.Add(key);
         }
 
-        static void ShowPairing()
-        {
-            AppDriver.Show<SelrinorMainPairingViewModel>();
-            // Its events are attached at the end of InitializeAsync.
-            Assert.True(Host.WaitFor(() => !((ViewModelBase)Host.CurrentPage.BindingContext).IsBusy));
-        }
-
         /// <summary>
         /// Pairing page -> pair -> OK on the pairing dialog, which starts the firmware check.
         /// </summary>
         static void Pair()
         {
-            ShowPairing();
+            AppDriver.Show<SelrinorMainPairingViewModel>();
             AppDriver.Run("tap PairButtonClicked");
             AppDriver.WaitForDialog(T("successful_pairing_dialog_message"));
             AppDriver.Run("yes");
@@ -139,7 +132,7 @@ namespace Selrinor.Tests
         public void PairsWithUpToDateDeviceAndGoesToStep2()
         {
             Seed(UpToDateFile);
-            ShowPairing();
+            AppDriver.Show<SelrinorMainPairingViewModel>();
             var mark = Host.Mark();
 
             AppDriver.Run("tap PairButtonClicked");
@@ -159,7 +152,7 @@ namespace Selrinor.Tests
         public void RefusedLocationPermissionWarnsAndDoesNotScan()
         {
             Environment.SetEnvironmentVariable("SELRINOR_PERMISSION", "deny");
-            ShowPairing();
+            AppDriver.Show<SelrinorMainPairingViewModel>();
             var mark = Host.Mark();
 
             AppDriver.Run("tap PairButtonClicked");
@@ -176,7 +169,7 @@ namespace Selrinor.Tests
         public void NotFoundRetriesOnceThenOffersStartOverAndHelp()
         {
             Environment.SetEnvironmentVariable("SELRINOR_BLE_DEVICE", null);
-            ShowPairing();
+            AppDriver.Show<SelrinorMainPairingViewModel>();
 
             AppDriver.Run("tap PairButtonClicked");
             // The first 15 s scan times out and is retried: still searching after 20 s.
