@@ -18,7 +18,7 @@ namespace Realms
         internal string DatabaseName { get; } = "default.realm.json";
     }
 
-    public class Realm
+    public class Realm : IDisposable
     {
         readonly RealmStore _store;
 
@@ -59,6 +59,13 @@ namespace Realms
         public Transaction BeginWrite()
         {
             return new Transaction(_store);
+        }
+
+        /// <summary>
+        /// Closes this instance. The store keeps no file open between calls, so nothing is held.
+        /// </summary>
+        public void Dispose()
+        {
         }
     }
 

@@ -9,6 +9,8 @@ using Android.App;
 using AndroidHUD;
 using Plugin.BLE.Simulation;
 using Selrinor.Clients.Core.DataServices.Base;
+using Selrinor.Clients.Core.Enums;
+using Selrinor.Clients.Core.Helpers;
 using Selrinor.Clients.Core.Services;
 using Selrinor.Clients.Core.ViewModels.Base;
 using Selrinor.Clients.Core.ViewModels.SELRINOR;
@@ -146,6 +148,20 @@ namespace Selrinor.Tests
             AppDriver.WaitForPage("SelrinorSetupStep2Page");
             Assert.Contains("[device] fef4 -> version 01 00 00", SimulatedPeripheral.Received);
             Assert.False(AppDriver.Printed(mark, T("ota_popup_title")));
+        }
+
+        [Fact]
+        public void ScanOnEmulatorReportsScanningWithoutAnAdapter()
+        {
+            var statuses = new List<int>();
+            ScreenSteps.With("SELRINOR_FINGERPRINT", "generic/sdk_phone_x86", () =>
+            {
+                IBLEScanService scanner = new BLEScanService(ViewModelLocator.Instance.Resolve<IBLEDeviceService>(), ViewModelLocator.Instance.Resolve<IAnalyticsManager>());
+                scanner.OnBLEScannerStatusChange += (sender, e) => statuses.Add(e.ScannerSetting);
+                scanner.StartScan(issilentscan: false).Wait();
+                scanner.StartScan(issilentscan: true).Wait();
+            });
+            Assert.Equal(new[] { BLEScannerStatus.Scanning }, statuses);
         }
 
         [Fact]

@@ -42,7 +42,7 @@ namespace Selrinor.Clients.Core.DataServices
             {
                 SchemaVersion = 8
             };
-            var realm = Realm.GetInstance(realmConfig);
+            using var realm = Realm.GetInstance(realmConfig);
 
             var selrinorRealm = realm.All<ORMUserProfile>().FirstOrDefault();
 

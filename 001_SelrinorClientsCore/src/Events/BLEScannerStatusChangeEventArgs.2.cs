@@ -3,7 +3,7 @@ using System;
 namespace Selrinor.Clients.Core.Events
 {
     /// <summary>
-    /// The args carry no data, so handlers cannot tell the new status.
+    /// This part adds no data; the new status is ScannerSetting, set by the other constructor.
     /// </summary>
     public delegate void BLEScannerStatusChangeEvent(object sender, BLEScannerStatusChangeEventArgs e);
 

@@ -3,7 +3,7 @@ using System;
 namespace Selrinor.Clients.Core.Events
 {
     /// <summary>
-    /// The args carry no data, so handlers receive no percentage value here.
+    /// This part adds no data; the percentage is the Percentage property of the other part.
     /// </summary>
     public delegate void OTAUImageTransferPercentEvent(object sender, OTAUImageTransferPercentEventArgs e);
 

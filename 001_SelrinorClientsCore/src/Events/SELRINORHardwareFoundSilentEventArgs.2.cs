@@ -3,7 +3,7 @@ using System;
 namespace Selrinor.Clients.Core.Events
 {
     /// <summary>
-    /// The args carry no data, so the found unit is not passed along.
+    /// This part adds no data; the found unit is passed as Device by the other constructor.
     /// </summary>
     public delegate void SELRINORHardwareFoundSilentEvent(object sender, SELRINORHardwareFoundSilentEventArgs e);
 

@@ -3,7 +3,7 @@ using System;
 namespace Selrinor.Clients.Core.Events
 {
     /// <summary>
-    /// The args carry no data, so handlers learn only that nothing matched.
+    /// This part adds no data; IsFirstScan is set by the other constructor.
     /// </summary>
     public delegate void SELRINORHardwareNotFoundEvent(object sender, SELRINORHardwareNotFoundEventArgs e);
 

@@ -230,8 +230,7 @@ namespace Selrinor.Clients.Core.Services
                      catch (Exception e)
                      {
                          // Failures are returned as a response whose Name holds the exception
-                         // text, so only a timeout is detected below; other errors leave the
-                         // object list empty.
+                         // text and that has no OK status, so they end below like a timeout.
                          ListObjectsV2Response returnobj = new ListObjectsV2Response();
                          returnobj.Name = e.ToString();
                          return returnobj;
@@ -257,8 +256,9 @@ namespace Selrinor.Clients.Core.Services
             tsk.Start();
             tsk.Wait();
 
-            // On timeout an empty list is returned instead of the four-entry result.
-            if (tsk.Result.Name == "time out")
+            // On timeout or a failed listing an empty list is returned instead of the four-entry
+            // result.
+            if (tsk.Result.Name == "time out" || tsk.Result.HttpStatusCode != System.Net.HttpStatusCode.OK)
                 return fileNames;
 
 

@@ -241,7 +241,7 @@ namespace Selrinor.Clients.Core.Services
                 var largestversion = await Task.Run(async () => { return await _awsservice.GetLargestVersionFileWithPrefix("selrinor_"); });
 
                 // An empty or malformed device version leaves needfirmwareupdate false, so no file
-                // name is set. The check still counts as successful.
+                // name is set, and the check does not count as successful.
                 if (arqversionparms.Length == 3)
                 {
                     var arqmajorversion = arqversionparms[0];
@@ -275,7 +275,7 @@ namespace Selrinor.Clients.Core.Services
                     _firmwarefilename = largestversion[3];
                 }
 
-                successfulcheck = true;
+                successfulcheck = arqversionparms.Length == 3;
             }
             catch (Exception)
             {
@@ -293,9 +293,9 @@ namespace Selrinor.Clients.Core.Services
         private void MatchingCharacteristic_ValueUpdated(object sender, CharacteristicUpdatedEventArgs e)
         {
             var status = CgiCommonOtaUpdate.getCgiOtaStatus(e.Characteristic.Value);
-            // The first byte of the notification is taken as the response type, so an empty value
-            // throws inside the event handler.
-            _inqueue.Enqueue(new InQueueMessage() { Characteristic = e.Characteristic, Data = e.Characteristic.Value, Status = status, ResponseType = e.Characteristic.Value[0] });
+            // The first byte of the notification is taken as the response type; an empty value
+            // gives 0 and its INVALID_REQUEST status.
+            _inqueue.Enqueue(new InQueueMessage() { Characteristic = e.Characteristic, Data = e.Characteristic.Value, Status = status, ResponseType = e.Characteristic.Value.FirstOrDefault() });
         }
 
         /// <summary>

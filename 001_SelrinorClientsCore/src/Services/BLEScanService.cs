@@ -107,11 +107,13 @@ namespace Selrinor.Clients.Core.Services
 
             if (!_issilentscan)
             {
-                // Timeouts are in milliseconds: 15 s for a visible scan, 30 s for a silent one.
-                _bleadapter.ScanTimeout = 15000;
+                // Timeouts are in milliseconds: 15 s for a visible scan, 30 s for a silent one. A
+                // simulator has no adapter, so no timeout is set there.
+                if (_bleadapter != null)
+                    _bleadapter.ScanTimeout = 15000;
                 BLEScannerStatusChange(new BLEScannerStatusChangeEventArgs(BLEScannerStatus.Scanning));
             }
-            else
+            else if (_bleadapter != null)
             {
                 _bleadapter.ScanTimeout = 30000;
             }
@@ -141,10 +143,10 @@ namespace Selrinor.Clients.Core.Services
             {
                 // Devices with no advertised name are listed but never matched. The match is a
                 // case-sensitive substring test.
-                if (e.Device.Name.Contains("Reflection"))
+                if (e.Device.Name.Contains("Reflection") && !_foundarqhardware)
                 {
-                    // Scanning stops before the events are raised and the connection is attempted,
-                    // so a second match cannot arrive during this handler's connect.
+                    // Only the first match of a scan is taken; a match reported again while the
+                    // scan is stopping finds the flag already set.
                     _foundarqhardware = true;
                     // Stop Scanning
                     await _bleadapter.StopScanningForDevicesAsync();

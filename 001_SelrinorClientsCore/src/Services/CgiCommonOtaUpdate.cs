@@ -56,11 +56,10 @@ namespace Selrinor.Clients.Core.Services
         {
 
             CgiOtaResponseStatus returnStatus = CgiOtaResponseStatus.INVALID_REQUEST;
-            // Read before the length check, so a response of fewer than 2 bytes throws here.
-            Byte status = theResponse[1];
 
             if (theResponse.Length >= 5)
             {
+                Byte status = theResponse[1];
                 if (status == 0x00)
                 {
                     returnStatus = CgiOtaResponseStatus.SUCCESSFUL;

@@ -30,6 +30,7 @@ namespace Selrinor.Clients.Core.Services
 				if (mediaFile == null)
 					return base64Str;
 
+				using (mediaFile)
 				using (Stream mediaStream = mediaFile.GetStream())
 				{
 				//here you have the stream of the selected image,

@@ -96,11 +96,11 @@ namespace Selrinor.Clients.Core.Services
 			}
 			else
 			{
-				Device.BeginInvokeOnMainThread(() =>
+				Device.BeginInvokeOnMainThread(async () =>
 				{
 					if (CurrentApplication.MainPage != null)
 					{
-						(CurrentApplication.MainPage.BindingContext as ViewModelBase).DeInitializeAsync();
+						await (CurrentApplication.MainPage.BindingContext as ViewModelBase).DeInitializeAsync();
 					}
 
 					CurrentApplication.MainPage = page;
