@@ -107,7 +107,7 @@ namespace Selrinor.Tests
 
         public static string ManifestVersionName()
         {
-            var manifest = XDocument.Load(Path.Combine(TestEnvironment.RepositoryRoot, "002_SelrinorClientsDroid", "Properties", "AndroidManifest.xml"));
+            var manifest = XDocument.Load(Path.Combine(TestEnvironment.RepositoryRoot, "SelrinorClientsDroid", "Properties", "AndroidManifest.xml"));
             return manifest.Root.Attribute(XName.Get("versionName", "http://schemas.android.com/apk/res/android")).Value;
         }
     }
