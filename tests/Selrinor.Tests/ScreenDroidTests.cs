@@ -27,7 +27,6 @@ namespace Selrinor.Tests
             _platform = DependencyService.Get<IPlatformSpecificInterface>();
         }
 
-        // Job 22
         [Fact]
         public void DipAndPhotoPagesTurnLandscapeOtherPagesPortrait()
         {
@@ -47,7 +46,6 @@ namespace Selrinor.Tests
             Assert.Equal(new[] { "[activity] orientation Portrait" }, Host.LinesSince(mark).Where(l => l.StartsWith("[activity] orientation")));
         }
 
-        // Job 22
         [Fact]
         public void ButtonsWithNotAllCapsEffectLoseAllCaps()
         {
@@ -62,7 +60,6 @@ namespace Selrinor.Tests
             Assert.DoesNotContain(Host.LinesSince(mark), l => l.StartsWith("[button] "));
         }
 
-        // Job 23
         [Fact]
         public void ConfirmDialogsAndActionSheetsRunTheChosenAction()
         {
@@ -97,7 +94,6 @@ namespace Selrinor.Tests
             Assert.Equal(new[] { "ok", "no", "row1" }, Host.OnMain(() => ran.ToArray()));
         }
 
-        // Job 23
         [Fact]
         public void ProgressAndToastsGoThroughAndHud()
         {
@@ -115,7 +111,6 @@ namespace Selrinor.Tests
                 Host.LinesSince(mark).Where(l => l.StartsWith("[progress] ") || l.StartsWith("[toast] ")));
         }
 
-        // Job 23
         [Fact]
         public void VersionNameAndPersonalFilesAreRead()
         {
@@ -135,7 +130,6 @@ namespace Selrinor.Tests
             Assert.Null(_platform.LoadFileAsBytes(name));
         }
 
-        // Job 23
         [Fact]
         public void AnalyticsHitsAreSentAtOnce()
         {
@@ -146,7 +140,6 @@ namespace Selrinor.Tests
             Assert.Equal(new[] { "[analytics] screen Main", "[analytics] event DIP/ScreenTest/label" }, Host.LinesSince(mark).Where(l => l.StartsWith("[analytics] ")));
         }
 
-        // Job 24
         [Fact]
         public void MainTabbedPageOpensFromXaml()
         {
@@ -154,7 +147,6 @@ namespace Selrinor.Tests
             Assert.Equal(new[] { (ScreenSteps.R("welcome_title"), ScreenSteps.R("welcome_beforewebegin")), (ScreenSteps.R("help_text"), ScreenSteps.R("faq_title")) }, tabs);
         }
 
-        // Job 30
         [Fact]
         public void TranslateGivesResourceTextOrTheKey()
         {

@@ -134,7 +134,6 @@ namespace Selrinor.Tests
             Assert.True(Host.WaitFor(() => Host.CurrentPage is CarouselPage && Slide() == slide), "expected slide " + slide + ", showing " + Host.CurrentPage?.GetType().Name);
         }
 
-        // Job 1
         [Fact]
         public void StartRunsSplashThenMainActivityWithDroidServicesAndShowsHome()
         {
@@ -155,7 +154,6 @@ namespace Selrinor.Tests
             Assert.Equal(DependencyService.Get<ILocalize>().GetCurrentCultureInfo(), culture);
         }
 
-        // Job 2
         [Fact]
         public void HomeOpensWelcome()
         {
@@ -165,7 +163,6 @@ namespace Selrinor.Tests
             Assert.Equal("bgnologo", Host.OnMain(() => ((FileImageSource)Host.CurrentPage.BackgroundImageSource).File));
         }
 
-        // Job 3
         [Fact]
         public void WelcomeAgreesToSafetySlidesAndOpensLicense()
         {
@@ -175,7 +172,6 @@ namespace Selrinor.Tests
             ScreenSteps.Tap("AgreeCommand", "SelrinorSafetyCarouselPage");
         }
 
-        // Job 4
         [Fact]
         public void SafetySlidesNeedBluetoothThenAdvanceGoBackAndLeadToPairing()
         {
@@ -203,7 +199,6 @@ namespace Selrinor.Tests
             ScreenSteps.Tap("ButtonClickCommand", "SelrinorMainPairingPage");
         }
 
-        // Job 5
         [Fact]
         public void SelectOpenerLeadsToPairingWebPagesAndBack()
         {
@@ -218,7 +213,6 @@ namespace Selrinor.Tests
             ScreenSteps.Tap("BackArrowTapped", "SelrinorSafetyCarouselPage");
         }
 
-        // Job 10
         [Fact]
         public void DebugModeToastsAndOffersUpdateForUpToDateDevice()
         {
@@ -248,7 +242,6 @@ namespace Selrinor.Tests
             }
         }
 
-        // Job 11
         [Fact]
         public void PairingBackArrowReturnsToSafetySlides()
         {
@@ -256,7 +249,6 @@ namespace Selrinor.Tests
             ScreenSteps.Tap("BackArrowTapped", "SelrinorSafetyCarouselPage");
         }
 
-        // Job 12
         [Fact]
         public void Step2LeadsToStep2bAndHelp()
         {
@@ -265,7 +257,6 @@ namespace Selrinor.Tests
             ScreenSteps.Tap("NextTapped", "SelrinorSetupStep2bPage");
         }
 
-        // Job 13
         [Fact]
         public void Step2bStoresDipPositionsAndGoesBackOrToHelp()
         {
@@ -281,7 +272,6 @@ namespace Selrinor.Tests
             ScreenSteps.Tap("BackArrowTapped", "SelrinorSetupStep2Page");
         }
 
-        // Job 14
         [Fact]
         public void Step3OffersCountsByPositionsAndStoresTheCount()
         {
@@ -304,7 +294,6 @@ namespace Selrinor.Tests
             ScreenSteps.Tap("BackArrowTapped", "SelrinorSetupStep2bPage");
         }
 
-        // Job 16
         [Fact]
         public void Step4LeadsTo4bWhichShowsLedTextAndLeadsToStep5()
         {
@@ -317,7 +306,6 @@ namespace Selrinor.Tests
             ScreenSteps.Tap("NextCommand", "SelrinorSetupStep5Page");
         }
 
-        // Job 17
         [Fact]
         public void Step5YesSucceedsNoAsksToPairAgainOrOpenFaq()
         {
@@ -337,7 +325,6 @@ namespace Selrinor.Tests
             ScreenSteps.Tap("BackArrowTapped", "SelrinorWelcomePage");
         }
 
-        // Job 18
         [Fact]
         public void SuccessProgramsAnotherOrOpensProducts()
         {
@@ -354,7 +341,6 @@ namespace Selrinor.Tests
             ScreenSteps.WebPageBackTo(ScreenSteps.R("hyperlnk_additional_selrinor_products"), "SelrinorSuccessPage");
         }
 
-        // Job 19
         [Fact]
         public void FaqShowsQuestionsVersionsAndMoreFaqsAndReturnsToItsOpener()
         {
@@ -376,7 +362,6 @@ namespace Selrinor.Tests
             ScreenSteps.Tap("BackArrowTapped", "SelrinorSetupStep2Page");
         }
 
-        // Job 20
         [Fact]
         public void WebPageShowsItsUriAndReturnsToCallingPage()
         {
@@ -386,7 +371,6 @@ namespace Selrinor.Tests
             ScreenSteps.WebPageBackTo("https://support.example/some/page", "SelrinorSetupStep4bPage");
         }
 
-        // Job 21
         [Fact]
         public void DipPhotoExpandsToPinchZoomAndBack()
         {
