@@ -25,14 +25,14 @@ namespace Selrinor.Clients.Core.Models
         /// </summary>
         static FAQItemGroup()
         {
-            var monkeysList = new ObservableCollection<FAQItemGroup>();
+            var groups = new ObservableCollection<FAQItemGroup>();
 
             var question1 = new FAQItemGroup(AppResources.help_page_faq_q1, "1", 200)
             {
                 new FAQItem() {Name = "1a", Description = AppResources.help_page_faq_q1_a1},
             };
 
-            monkeysList.Add(question1);
+            groups.Add(question1);
 
 
             var question2 = new FAQItemGroup(AppResources.help_page_faq_q2, "2", 100)
@@ -40,14 +40,14 @@ namespace Selrinor.Clients.Core.Models
                 new FAQItem() {Name = "2a", Description = AppResources.help_page_faq_q2_a1},
             };
 
-            monkeysList.Add(question2);
+            groups.Add(question2);
 
             var question3 = new FAQItemGroup(AppResources.help_page_faq_q3, "3", 200)
             {
                 new FAQItem() {Name = "3a", Description = AppResources.help_page_faq_q3_a1},
             };
 
-            monkeysList.Add(question3);
+            groups.Add(question3);
 
             // Question 4 has five answers, so it gets the largest row height.
             var question4 = new FAQItemGroup(AppResources.help_page_faq_q4, "4", 400)
@@ -58,24 +58,24 @@ namespace Selrinor.Clients.Core.Models
                 new FAQItem() {Name = "4d", Description = AppResources.help_page_faq_q4_a4},
                 new FAQItem() {Name = "4e", Description = AppResources.help_page_faq_q4_a5}
             };
-            monkeysList.Add(question4);
+            groups.Add(question4);
 
             var question5 = new FAQItemGroup(AppResources.help_page_faq_q5, "5", 100)
             {
                 new FAQItem() {Name = "5a", Description = AppResources.help_page_faq_q5_a1},
             };
 
-            monkeysList.Add(question5);
+            groups.Add(question5);
 
             var question6 = new FAQItemGroup(AppResources.help_page_faq_q6, "6", 200)
             {
                 new FAQItem() {Name = "6a", Description = AppResources.help_page_faq_q6_a1},
             };
 
-            monkeysList.Add(question6);
+            groups.Add(question6);
             // All is only assigned after every group has been added, so readers never see a
             // partial list.
-            All = monkeysList;
+            All = groups;
         }
 
         private bool _expanded;

@@ -9,6 +9,6 @@ namespace Selrinor.Clients.Core.Models
     {
         public string Uri { get; set; }
         public string CallingPage { get; set; }
-        public string PerviousCallingPage { get; set; }
+        public string PreviousCallingPage { get; set; }
     }
 }

@@ -26,7 +26,7 @@ namespace Selrinor.Clients.Core.Services
         string _awsbucketname;
         string _awsregion;
         TransferUtility _transferutil;
-        TransferUtilityDownloadRequest _trasferutildownloadreq;
+        TransferUtilityDownloadRequest _transferutildownloadreq;
         IAnalyticsManager _analyticsmanager;
 
         #endregion Variables
@@ -54,19 +54,19 @@ namespace Selrinor.Clients.Core.Services
             _transferutil = new TransferUtility(_awss3client);
             // One download request object is reused for every download, so its key and path are
             // overwritten on each call and the progress handler is attached only once.
-            _trasferutildownloadreq = new TransferUtilityDownloadRequest();
-            _trasferutildownloadreq.WriteObjectProgressEvent += TransferUtilDownloadReq_WriteObjectProgressEvent;
+            _transferutildownloadreq = new TransferUtilityDownloadRequest();
+            _transferutildownloadreq.WriteObjectProgressEvent += TransferUtilDownloadReq_WriteObjectProgressEvent;
         }
 
         #endregion Constructor
 
-        #region Exceptoin Handlers
+        #region Exception Handlers
 
         private void _awss3client_ExceptionEvent(object sender, Amazon.Runtime.ExceptionEventArgs e)
         {
         }
 
-        #endregion Exceptoin Handlers
+        #endregion Exception Handlers
 
         #region AWS Events
         public event AWSDownloadCompleteEvent OnAWSDownloadComplete;
@@ -145,30 +145,30 @@ namespace Selrinor.Clients.Core.Services
 
 
             string savePath = DependencyService.Get<IPlatformSpecificInterface>().GetFolderPath() + "/arqfirmware.bin";
-            _trasferutildownloadreq.BucketName = "example-bucket";
+            _transferutildownloadreq.BucketName = "example-bucket";
 
 
             // An empty name falls back to a fixed image name; a null name is not equal to
             // string.Empty, so it is used as the key as it stands.
             if (firmwarefile != string.Empty)
             {
-                _trasferutildownloadreq.Key = firmwarefile;
+                _transferutildownloadreq.Key = firmwarefile;
             }
             else
             {
-                _trasferutildownloadreq.Key = "selrinor_06_01_1A.bin";
+                _transferutildownloadreq.Key = "selrinor_06_01_1A.bin";
             }
 
 
             // Every download writes to the same local file, replacing the previous image.
-            _trasferutildownloadreq.FilePath = savePath;
+            _transferutildownloadreq.FilePath = savePath;
             try
             {
-                _analyticsmanager.TrackEvent(EventCategory.Firmware, "DownloadFile", _trasferutildownloadreq.Key);
+                _analyticsmanager.TrackEvent(EventCategory.Firmware, "DownloadFile", _transferutildownloadreq.Key);
                 // Start is raised before the transfer begins; a download that throws raises
                 // Failed instead of Complete.
                 AWSDownloadStart(new AWSDownloadStartEventArgs());
-                await _transferutil.DownloadAsync(_trasferutildownloadreq);
+                await _transferutil.DownloadAsync(_transferutildownloadreq);
                 // Only reached when DownloadAsync finishes without throwing; any exception leaves
                 // the result false.
                 retval = true;
@@ -219,7 +219,7 @@ namespace Selrinor.Clients.Core.Services
             // limit, so this method blocks its caller until the listing ends or the limit passes.
             Task<ListObjectsV2Response> tsk = new Task<ListObjectsV2Response>(() =>
              {
-                 Task<ListObjectsV2Response> listOBT = new Task<ListObjectsV2Response>(() =>
+                 Task<ListObjectsV2Response> listTask = new Task<ListObjectsV2Response>(() =>
                  {
 
                      try
@@ -238,12 +238,12 @@ namespace Selrinor.Clients.Core.Services
 
                  }, TaskCreationOptions.LongRunning);
 
-                 listOBT.Start();
+                 listTask.Start();
 
-                 if (listOBT.Wait(tstimeout))
+                 if (listTask.Wait(tstimeout))
                  {
                      //completed successfully.....
-                     return listOBT.Result;
+                     return listTask.Result;
                  }
                  else {
                      ListObjectsV2Response returnobj = new ListObjectsV2Response();
@@ -284,16 +284,16 @@ namespace Selrinor.Clients.Core.Services
 
             foreach (string s in fwFilesList)
             {
-                string[] binArs = s.Replace(".bin", "").Replace("selrinor_", "").Split('_');
+                string[] versionFields = s.Replace(".bin", "").Replace("selrinor_", "").Split('_');
 
-                if (binArs.Length != 3)
+                if (versionFields.Length != 3)
                 {
                     continue;
                 }
 
-                string n1 = binArs[0];
-                string n2 = binArs[1];
-                string n3 = binArs[2];
+                string n1 = versionFields[0];
+                string n2 = versionFields[1];
+                string n3 = versionFields[2];
                 // The first file seeds the maximum, so the comparisons below always have a value
                 // to parse.
                 if (max1 == string.Empty)

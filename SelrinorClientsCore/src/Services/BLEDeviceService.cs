@@ -173,14 +173,14 @@ namespace Selrinor.Clients.Core.Services
                 diplist[i] = (byte)dipValues[i];
             }
 
-            var dipCommandBytes = new BleMessage((byte)19, (byte)2, diplist);
+            var dipMessage = new BleMessage((byte)19, (byte)2, diplist);
 
             // Without Init the write is skipped, but the complete event is still raised after the
             // delay.
             if (_bledeviceservices != null)
             {
                 _analyticsmanager.TrackEvent(EventCategory.DIP, "WriteDIPConfig", "");
-                await WriteCharacteristicValue("FFF0", "fff1", dipCommandBytes.GetData(), false);
+                await WriteCharacteristicValue("FFF0", "fff1", dipMessage.GetData(), false);
             }
 
             await Task.Delay(1000);
@@ -411,25 +411,25 @@ namespace Selrinor.Clients.Core.Services
             // runs up to and including Count.
             for (var i = startSequenceId; i <= _packetdata.Count(); i++)
             {
-                var testdata = _packetdata[i - 1];
+                var chunk = _packetdata[i - 1];
 
                 // Only full 16-byte chunks are sent. LoadOTAUFile pads the last chunk, so every
                 // chunk it produces passes this test.
-                if (testdata.Length == 16)  // 16 bytes=total length (1 seq num, 1 DataBlock)
+                if (chunk.Length == 16)  // 16 bytes=total length (1 seq num, 1 DataBlock)
                 {
                     // pad the out array
-                    var numberofBytes = BitConverter.GetBytes(i);
+                    var sequenceBytes = BitConverter.GetBytes(i);
 
                     //  Create the new Byte Array for the post request
-                    var file = new byte[] {0x03,
-                    numberofBytes[0],numberofBytes[1],numberofBytes[2],
-                    testdata[0],testdata[1],testdata[2],testdata[3],testdata[4],testdata[5],testdata[6],testdata[7],
-                    testdata[8],testdata[9],testdata[10],testdata[11],testdata[12],testdata[13],testdata[14],testdata[15]};
+                    var imageBlock = new byte[] {0x03,
+                    sequenceBytes[0],sequenceBytes[1],sequenceBytes[2],
+                    chunk[0],chunk[1],chunk[2],chunk[3],chunk[4],chunk[5],chunk[6],chunk[7],
+                    chunk[8],chunk[9],chunk[10],chunk[11],chunk[12],chunk[13],chunk[14],chunk[15]};
 
                     // Add the Image Block messages
-                    if (file != null)
+                    if (imageBlock != null)
                     {
-                        _outqueue.Enqueue(new OutQueueMessage() { IsImageTxPacket = true, WriteByte = file, SequenceId = i });
+                        _outqueue.Enqueue(new OutQueueMessage() { IsImageTxPacket = true, WriteByte = imageBlock, SequenceId = i });
                     }
 
                     // OTAU Keep-Alive, send a communication update update here every 1000 sequences
@@ -633,7 +633,7 @@ namespace Selrinor.Clients.Core.Services
         /// <summary>
         /// Helper method for writing the value to the characteristic
         /// </summary>
-        private async Task WriteCharacteristicValue(string bleService, string bleCharacteristic, byte[] theMessage, bool writeWithoutReponse)
+        private async Task WriteCharacteristicValue(string bleService, string bleCharacteristic, byte[] theMessage, bool writeWithoutResponse)
         {
             // Services and characteristics are matched by a case-insensitive substring of their
             // id. If none match, the write is silently skipped. It throws if Init has not set the
@@ -643,7 +643,7 @@ namespace Selrinor.Clients.Core.Services
                 var matchingCharacteristic = _bleservicecharacteristics.FirstOrDefault(t => t.Id.ToString().ToLower().Contains(bleCharacteristic.ToLower()) && t.Service.Id.ToString().ToLower().Contains(bleService.ToLower()));
                 if (matchingCharacteristic != null)
                 {
-                    if (writeWithoutReponse)
+                    if (writeWithoutResponse)
                     {
                         matchingCharacteristic.WriteType = CharacteristicWriteType.WithoutResponse;
                     }
@@ -676,9 +676,9 @@ namespace Selrinor.Clients.Core.Services
                     byte[] theBytes = matchingCharacteristic.Value;
                     if (theBytes != null)
                     {
-                        var ReturnString = SetVersionFromHex(theBytes);
-                        _analyticsmanager.TrackEvent(EventCategory.BLEScan, "ReadFirmware", ReturnString);
-                        return ReturnString;
+                        var version = SetVersionFromHex(theBytes);
+                        _analyticsmanager.TrackEvent(EventCategory.BLEScan, "ReadFirmware", version);
+                        return version;
                     }
                 }
             }
@@ -700,10 +700,10 @@ namespace Selrinor.Clients.Core.Services
                     // Each byte is shown in hexadecimal without leading zeros; for example, bytes
                     // 1, 10 and 3 give "1.A.3". Fewer than 3 bytes lands in the catch and yields
                     // an empty string.
-                    var radix1 = byte.Parse(inputBytes[0].ToString()).ToString("X");
-                    var radix2 = byte.Parse(inputBytes[1].ToString()).ToString("X");
-                    var radix3 = byte.Parse(inputBytes[2].ToString()).ToString("X");
-                    var returnString = (radix1 + "." + radix2 + "." + radix3);
+                    var major = byte.Parse(inputBytes[0].ToString()).ToString("X");
+                    var minor = byte.Parse(inputBytes[1].ToString()).ToString("X");
+                    var patch = byte.Parse(inputBytes[2].ToString()).ToString("X");
+                    var returnString = (major + "." + minor + "." + patch);
                     _fwversion = returnString;
                     return returnString;
                 }

@@ -24,7 +24,7 @@ namespace Selrinor.Clients.Core.Services
         private bool _foundarqhardware;
         private IBLEDeviceService _bledeviceservice;
         private bool _issilentscan;
-        private bool _deviceISconnected;
+        private bool _deviceisconnected;
         private bool _isfirsttimescan;
         private IAnalyticsManager _analyticsmanager;
 
@@ -83,7 +83,7 @@ namespace Selrinor.Clients.Core.Services
                 BLEScannerStatusChange(new BLEScannerStatusChangeEventArgs(BLEScannerStatus.ScanCompleted));
                 if (!_foundarqhardware)
                 {
-                    _deviceISconnected = false;
+                    _deviceisconnected = false;
                     SELRINORHardwareNotFound(new SELRINORHardwareNotFoundEventArgs(_isfirsttimescan));
                 }
             }
@@ -101,7 +101,7 @@ namespace Selrinor.Clients.Core.Services
             _bledevices.Clear();
             _arqbledevices.Clear();
             _foundarqhardware = false;
-            _deviceISconnected = false;
+            _deviceisconnected = false;
             _isfirsttimescan = firstTime;
 
 

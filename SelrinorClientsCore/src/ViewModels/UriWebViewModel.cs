@@ -10,7 +10,7 @@ namespace Selrinor.Clients.Core.ViewModels
 {
     /// <summary>
     /// Shows PageParameters.Uri; the back arrow returns to the page named by CallingPage and hands
-    /// it PerviousCallingPage, so the FAQ page still knows the page that first opened it.
+    /// it PreviousCallingPage, so the FAQ page still knows the page that first opened it.
     /// </summary>
     public class UriWebViewModel : ViewModelBase
     {
@@ -37,7 +37,7 @@ namespace Selrinor.Clients.Core.ViewModels
             // CallingPage is a page's class name, such as "SelrinorWelcomePage"; its view model
             // has the same name ending in ViewModel.
             var viewModelType = Type.GetType(typeof(SelrinorWelcomeViewModel).Namespace + "." + _parameters.CallingPage.Replace("Page", "ViewModel"));
-            await NavigationService.NavigateToAsync(viewModelType, _parameters.PerviousCallingPage);
+            await NavigationService.NavigateToAsync(viewModelType, _parameters.PreviousCallingPage);
         }
 
         public override Task InitializeAsync(object navigationData)

@@ -61,7 +61,7 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
             parameters.CallingPage = "SelrinorFAQPage";
             // Passed on so the web view can hand back the FAQ page's own origin and the back chain
             // is kept.
-            parameters.PerviousCallingPage = _pagecomingfrom;
+            parameters.PreviousCallingPage = _pagecomingfrom;
             await NavigationService.NavigateToAsync<UriWebViewModel>(parameters);
         }
 

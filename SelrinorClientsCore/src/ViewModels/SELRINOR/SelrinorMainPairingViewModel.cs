@@ -245,7 +245,7 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
 
 
         //This shows the processing dialog whenever the scanner has started to scan for BLE peripherals
-        private void Bletooth_OnBLEScannerStatusChange(object sender, BLEScannerStatusChangeEventArgs e)
+        private void BLEScan_OnBLEScannerStatusChange(object sender, BLEScannerStatusChangeEventArgs e)
         {
 
             // Only the Scanning state is handled here. Other states leave any open dialog for the
@@ -261,7 +261,7 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
         /// Silent scans come after a firmware update. Finding the device here is treated as a
         /// completed update, so setup moves on to step two.
         /// </summary>
-        private async void Bletoot_OnSELRINORHardwareFoundSilent(object sender, SELRINORHardwareFoundSilentEventArgs e)
+        private async void BLEScan_OnSELRINORHardwareFoundSilent(object sender, SELRINORHardwareFoundSilentEventArgs e)
         {
 
             //Its possible during firmware updates that the device was updated silently and is now in app mode. We just need to update the background
@@ -278,7 +278,7 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
         }
 
         //found boot loader version so device is ready
-        private async void Bletooth_OnSELRINORHardwareFound(object sender, SELRINORHardwareFoundEventArgs e)
+        private async void BLEScan_OnSELRINORHardwareFound(object sender, SELRINORHardwareFoundEventArgs e)
         {
 
             // On a simulator init is skipped, but the success flow still runs so the steps after
@@ -319,7 +319,7 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
         /// If the first scan finds nothing, a visible scan is retried once automatically. After
         /// that the user picks start over, help, or cancel.
         /// </summary>
-        private async void Bletooth_OnSELRINORHardwareNotFound(object sender, SELRINORHardwareNotFoundEventArgs e)
+        private async void BLEScan_OnSELRINORHardwareNotFound(object sender, SELRINORHardwareNotFoundEventArgs e)
         {
 
             //possibly do silent fail
@@ -455,10 +455,10 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
             await FFImageLoading.ImageService.Instance.LoadCompiledResource("numberofdips").PreloadAsync();
 
 
-            _blescanservice.OnSELRINORHardwareFound += Bletooth_OnSELRINORHardwareFound;
-            _blescanservice.OnSELRINORHardwareFoundSilent += Bletoot_OnSELRINORHardwareFoundSilent;
-            _blescanservice.OnBLEScannerStatusChange += Bletooth_OnBLEScannerStatusChange;
-            _blescanservice.OnSELRINORHardwareNotFound += Bletooth_OnSELRINORHardwareNotFound;
+            _blescanservice.OnSELRINORHardwareFound += BLEScan_OnSELRINORHardwareFound;
+            _blescanservice.OnSELRINORHardwareFoundSilent += BLEScan_OnSELRINORHardwareFoundSilent;
+            _blescanservice.OnBLEScannerStatusChange += BLEScan_OnBLEScannerStatusChange;
+            _blescanservice.OnSELRINORHardwareNotFound += BLEScan_OnSELRINORHardwareNotFound;
 
             _awsservice.OnAWSDownloadComplete += AWSS3_OnAWSDownloadComplete;
             _awsservice.OnAWSDownloadStart += AWSS3_OnAWSDownloadStart;
@@ -484,10 +484,10 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
         /// </summary>
         public override async Task DeInitializeAsync()
         {
-            _blescanservice.OnSELRINORHardwareFound -= Bletooth_OnSELRINORHardwareFound;
-            _blescanservice.OnSELRINORHardwareFoundSilent -= Bletoot_OnSELRINORHardwareFoundSilent;
-            _blescanservice.OnBLEScannerStatusChange -= Bletooth_OnBLEScannerStatusChange;
-            _blescanservice.OnSELRINORHardwareNotFound -= Bletooth_OnSELRINORHardwareNotFound;
+            _blescanservice.OnSELRINORHardwareFound -= BLEScan_OnSELRINORHardwareFound;
+            _blescanservice.OnSELRINORHardwareFoundSilent -= BLEScan_OnSELRINORHardwareFoundSilent;
+            _blescanservice.OnBLEScannerStatusChange -= BLEScan_OnBLEScannerStatusChange;
+            _blescanservice.OnSELRINORHardwareNotFound -= BLEScan_OnSELRINORHardwareNotFound;
 
             _awsservice.OnAWSDownloadComplete -= AWSS3_OnAWSDownloadComplete;
             _awsservice.OnAWSDownloadStart -= AWSS3_OnAWSDownloadStart;

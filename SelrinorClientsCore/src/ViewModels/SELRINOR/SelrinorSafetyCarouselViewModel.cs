@@ -142,7 +142,7 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
 			IsBusy = true;
 
 			// The Bluetooth slide has no description text, only an empty formatted string.
-			var o = new FormattedString{ Spans = { }};
+			var emptyDescription = new FormattedString{ Spans = { }};
 			
             _carouselposition = 0;
 
@@ -159,7 +159,7 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
 					HyperLinkText = "Running on simulator!!!",
 					HasHyperLink = true,
 
-					PageDescription = o,
+					PageDescription = emptyDescription,
 					Position = 0,
 					Picture = "xnewbluetooth"
 				});
@@ -176,7 +176,7 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
 						ButtonClickCommand = new Command(ButtonClickedAsync),
 						HasHyperLink = false,
 
-						PageDescription = o,
+						PageDescription = emptyDescription,
 						Position = 0,
 						Picture = "xnewbluetooth"
 					});
@@ -192,7 +192,7 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
 						HyperLinkText = AppResources.safety_bluetooth_turnon,
 						HasHyperLink = true,
 
-						PageDescription = o,
+						PageDescription = emptyDescription,
 						Position = 0,
 						Picture = "xnewbluetooth"
 					});

@@ -72,7 +72,7 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
             // early and leaves the profile unchanged.
             ORMUserProfile arqprofile = _arqprofileservice.GetInitializedSelrinorProfile();
 
-            byte[] stream;
+            byte[] photoBytes;
 
             if (!DependencyService.Get<IPlatformSpecificInterface>().CheckIfSimulator())
             {
@@ -100,7 +100,7 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
 
                     file.Dispose();
 
-                    stream = ms.ToArray();
+                    photoBytes = ms.ToArray();
 
 
 
@@ -110,12 +110,12 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
             else
             {
                 //default to something in simulator
-                stream = new byte[100];
+                photoBytes = new byte[100];
             }
 
 
 
-            arqprofile.DipImage = stream;
+            arqprofile.DipImage = photoBytes;
             _arqprofileservice.UpdateSelrinorProfile(arqprofile);
 
 

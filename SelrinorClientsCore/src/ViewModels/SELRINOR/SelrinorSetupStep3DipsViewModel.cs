@@ -94,7 +94,7 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
             if (_bledeviceservice.BleDevice != null && _bledeviceservice.BleDevice.State != Plugin.BLE.Abstractions.DeviceState.Connected)
             {
                 // When the user confirms, the scan restarts; a found device then pairs and writes
-                // again through Bletooth_OnSELRINORHardwareFound.
+                // again through BLEScan_OnSELRINORHardwareFound.
                 DependencyService.Get<IPlatformSpecificInterface>().ShowConfirmDialog("Not Connected", AppResources.programming_nolonger_paried, AppResources.ok_text, RestartBleScan);
             }
             else
@@ -179,7 +179,7 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
         /// </summary>
         /// <param name="sender">object sending</param>
         /// <param name="e">event args</param>
-        private async void Bletooth_OnSELRINORHardwareNotFound(object sender, SELRINORHardwareNotFoundEventArgs e)
+        private async void BLEScan_OnSELRINORHardwareNotFound(object sender, SELRINORHardwareNotFoundEventArgs e)
         {
             // Closes any progress dialog before offering start over, help and cancel; only start
             // over has an action.
@@ -216,7 +216,7 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
         /// </summary>
         /// <param name="sender">object sending</param>
         /// <param name="e">event args</param>
-        private async void Bletooth_OnSELRINORHardwareFound(object sender, SELRINORHardwareFoundEventArgs e)
+        private async void BLEScan_OnSELRINORHardwareFound(object sender, SELRINORHardwareFoundEventArgs e)
         {
             // The device service is bound to the found device only on real hardware, before the
             // layout write offered in the dialog.
@@ -239,8 +239,8 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
             
             // Removes the scan handlers added in InitializeAsync, so a later visit does not handle
             // the same scan event twice.
-            _blescanservice.OnSELRINORHardwareFound -= Bletooth_OnSELRINORHardwareFound;
-            _blescanservice.OnSELRINORHardwareNotFound -= Bletooth_OnSELRINORHardwareNotFound;
+            _blescanservice.OnSELRINORHardwareFound -= BLEScan_OnSELRINORHardwareFound;
+            _blescanservice.OnSELRINORHardwareNotFound -= BLEScan_OnSELRINORHardwareNotFound;
         }
 
         /// <summary>
@@ -265,8 +265,8 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
 
             // Added on every initialize and removed in DeInitializeAsync; skipping
             // DeInitializeAsync leaves duplicate handlers.
-            _blescanservice.OnSELRINORHardwareFound += Bletooth_OnSELRINORHardwareFound;
-            _blescanservice.OnSELRINORHardwareNotFound += Bletooth_OnSELRINORHardwareNotFound;
+            _blescanservice.OnSELRINORHardwareFound += BLEScan_OnSELRINORHardwareFound;
+            _blescanservice.OnSELRINORHardwareNotFound += BLEScan_OnSELRINORHardwareNotFound;
 
             _plusminustextv.IsVisible = false;
             _onofftextv.IsVisible = false;
@@ -290,7 +290,7 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
             
             // Integer share of 92 star units per switch, e.g. 92 / 8 = 11 and 92 / 12 = 7; a
             // DipSwitchCount of 0 throws DivideByZeroException here.
-            var remaspace = 92 / selrinorProfile.DipSwitchCount;
+            var switchColumnWidth = 92 / selrinorProfile.DipSwitchCount;
 
             if (selrinorProfile.DipPositions == 2)
             {
@@ -305,18 +305,18 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
                 for (int ctr = 0; ctr < selrinorProfile.DipSwitchCount; ctr++)
                 {
                     ColumnDefinition columnDef = new ColumnDefinition();                 
-                    columnDef.Width = new GridLength(remaspace, GridUnitType.Star);
+                    columnDef.Width = new GridLength(switchColumnWidth, GridUnitType.Star);
                     _controldipsgrid.ColumnDefinitions.Add(columnDef);
 
-                    TwoPositionSwitchView dipSwitchLbl = new TwoPositionSwitchView();
-                    dipSwitchLbl.IsVisible = true;
-                    dipSwitchLbl.HorizontalOptions = LayoutOptions.Center;
-                    _controldipsgrid.Children.Add(dipSwitchLbl);
+                    TwoPositionSwitchView dipSwitch = new TwoPositionSwitchView();
+                    dipSwitch.IsVisible = true;
+                    dipSwitch.HorizontalOptions = LayoutOptions.Center;
+                    _controldipsgrid.Children.Add(dipSwitch);
 
-                    Grid.SetRow(dipSwitchLbl, 0);
+                    Grid.SetRow(dipSwitch, 0);
                     // The column is offset by one past the label column, while the switch goes
                     // into the list at index ctr, which is what NextAdvAsync reads.
-                    Grid.SetColumn(dipSwitchLbl, ctr + 1);
+                    Grid.SetColumn(dipSwitch, ctr + 1);
 
                     Label dipNumLbl = new Label();
                     dipNumLbl.Text = (ctr + 1).ToString();
@@ -328,7 +328,7 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
                     Grid.SetRow(dipNumLbl, 1);
                     Grid.SetColumn(dipNumLbl, ctr + 1);
 
-                    _twoposswitches.Add(dipSwitchLbl);
+                    _twoposswitches.Add(dipSwitch);
                 }
             }
 
@@ -345,16 +345,16 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
                 for (int ctr = 0; ctr < selrinorProfile.DipSwitchCount; ctr++)
                 {
                     ColumnDefinition columnDef = new ColumnDefinition();
-                    columnDef.Width = new GridLength(remaspace, GridUnitType.Star);
+                    columnDef.Width = new GridLength(switchColumnWidth, GridUnitType.Star);
                     _controldipsgrid.ColumnDefinitions.Add(columnDef);
 
-                    ThreePositionSwitchView dipSwitchLbl = new ThreePositionSwitchView();
-                    dipSwitchLbl.IsVisible = true;
-                    dipSwitchLbl.HorizontalOptions = LayoutOptions.Center;
-                    _controldipsgrid.Children.Add(dipSwitchLbl);
+                    ThreePositionSwitchView dipSwitch = new ThreePositionSwitchView();
+                    dipSwitch.IsVisible = true;
+                    dipSwitch.HorizontalOptions = LayoutOptions.Center;
+                    _controldipsgrid.Children.Add(dipSwitch);
 
-                    Grid.SetRow(dipSwitchLbl, 0);
-                    Grid.SetColumn(dipSwitchLbl, ctr + 1);
+                    Grid.SetRow(dipSwitch, 0);
+                    Grid.SetColumn(dipSwitch, ctr + 1);
 
                     Label dipNumLbl = new Label();
                     dipNumLbl.Text = (ctr + 1).ToString();
@@ -365,7 +365,7 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
                     Grid.SetRow(dipNumLbl, 1);
                     Grid.SetColumn(dipNumLbl, ctr + 1);
 
-                    _threeposswitches.Add(dipSwitchLbl);
+                    _threeposswitches.Add(dipSwitch);
                 }
             }
 
