@@ -224,8 +224,7 @@ namespace Selrinor.Clients.Core.Services
 
                      try
                      {
-                         ListObjectsV2Response listObjResp= _awss3client.ListObjectsV2Async(listObjectRequest, ct).Result;
-                         return listObjResp;
+                         return _awss3client.ListObjectsV2Async(listObjectRequest, ct).Result;
                      }
                      catch (Exception e)
                      {

@@ -71,7 +71,7 @@ namespace Selrinor.Clients.Core.Services
         public async Task WriteDisconnectByte()
         {
             // Writes 0xBE to fef7 with response.
-            await WriteCharacteristicValue("fef0", "fef7", new byte[] { Convert.ToByte(0xBE) }, false);
+            await WriteCharacteristicValue("fef0", "fef7", new byte[] { 0xBE }, false);
         }
 
         /// <summary>
@@ -700,9 +700,9 @@ namespace Selrinor.Clients.Core.Services
                     // Each byte is shown in hexadecimal without leading zeros; for example, bytes
                     // 1, 10 and 3 give "1.A.3". Fewer than 3 bytes lands in the catch and yields
                     // an empty string.
-                    var major = byte.Parse(inputBytes[0].ToString()).ToString("X");
-                    var minor = byte.Parse(inputBytes[1].ToString()).ToString("X");
-                    var patch = byte.Parse(inputBytes[2].ToString()).ToString("X");
+                    var major = inputBytes[0].ToString("X");
+                    var minor = inputBytes[1].ToString("X");
+                    var patch = inputBytes[2].ToString("X");
                     var returnString = (major + "." + minor + "." + patch);
                     _fwversion = returnString;
                     return returnString;

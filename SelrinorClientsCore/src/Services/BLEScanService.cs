@@ -67,7 +67,7 @@ namespace Selrinor.Clients.Core.Services
         {
             if (_bledeviceservice.PerformingOTAU)
             {
-                _bledeviceservice.AddInQueueMessage(new InQueueMessage { Characteristic = null, Data = null, ResponseType = byte.Parse("0"), Status = CgiOtaResponseStatus.TRANSFER_TIMEOUT });
+                _bledeviceservice.AddInQueueMessage(new InQueueMessage { Characteristic = null, Data = null, ResponseType = 0, Status = CgiOtaResponseStatus.TRANSFER_TIMEOUT });
 
             }
         }

@@ -151,14 +151,12 @@ namespace Selrinor.Clients.Core.Services
                 // BitConverter follows platform byte order; on little-endian devices sequence 258
                 // gives 02 01 00.
                 Byte[] ba = System.BitConverter.GetBytes(theSequenceID);
-                byte[] data;
-                data = new byte[] { (Byte)CgiCommonOtaUpdate.CGI_OTAU_COMMS_IMAGE_BLOCK_REQUEST ,
+                return new byte[] { CgiCommonOtaUpdate.CGI_OTAU_COMMS_IMAGE_BLOCK_REQUEST ,
                     ba[0], ba[1], ba[2],//Sequence
                     theImageBlock[0], theImageBlock[1], theImageBlock[2], theImageBlock[3],
                     theImageBlock[4], theImageBlock[5], theImageBlock[6], theImageBlock[7],
                     theImageBlock[8], theImageBlock[9], theImageBlock[10], theImageBlock[11],
                     theImageBlock[12], theImageBlock[13], theImageBlock[14], theImageBlock[15]};
-                return data;
             }
             return null;
 
@@ -170,14 +168,12 @@ namespace Selrinor.Clients.Core.Services
             if ((theSequenceID > 0 && theSequenceID < 0x10000) && theImageBlock.Length == 16)
             {
                 Byte[] ba = System.BitConverter.GetBytes(theSequenceID);
-                byte[] data;
-                data = new byte[] { (Byte)CgiCommonOtaUpdate.CGI_OTAU_COMMS_IMAGE_BLOCK_RESYNC_REQUEST_MSG,
+                return new byte[] { CgiCommonOtaUpdate.CGI_OTAU_COMMS_IMAGE_BLOCK_RESYNC_REQUEST_MSG,
                         ba[0], ba[1], ba[2],//Sequence
                         theImageBlock[0], theImageBlock[1], theImageBlock[2], theImageBlock[3],
                         theImageBlock[4], theImageBlock[5], theImageBlock[6], theImageBlock[7],
                         theImageBlock[8], theImageBlock[9], theImageBlock[10], theImageBlock[11],
                         theImageBlock[12], theImageBlock[13], theImageBlock[14], theImageBlock[15]};
-                return data;
             }
             return null;
         }
@@ -192,8 +188,7 @@ namespace Selrinor.Clients.Core.Services
             if (theImageBlock.Length != 0)
             {
                 Byte[] ba = { theImageBlock[1], theImageBlock[2], theImageBlock[3], 0x00 };
-                int n = System.BitConverter.ToInt32(ba, 0);
-                return n;
+                return System.BitConverter.ToInt32(ba, 0);
             }
             else
             {

@@ -229,8 +229,7 @@ namespace Selrinor.Clients.Core.Views
             LambdaExpression lambdaExpression = (LambdaExpression)expression;
             if (lambdaExpression.Body is UnaryExpression)
             {
-                UnaryExpression unaryExpression = (UnaryExpression)lambdaExpression.Body;
-                operand = (MemberExpression)unaryExpression.Operand;
+                operand = (MemberExpression)((UnaryExpression)lambdaExpression.Body).Operand;
             }
             else
                 operand = (MemberExpression)lambdaExpression.Body;

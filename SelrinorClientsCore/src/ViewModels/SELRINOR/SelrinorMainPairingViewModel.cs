@@ -106,9 +106,7 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
         {
             // The percentage drives both the bar value and the text. For example, 42 shows "42%"
             // followed by two line breaks and the process text.
-            float progressValue = e.Percentage;
-
-            DependencyService.Get<IPlatformSpecificInterface>().UpdateProgressDialog(e.Percentage.ToString() + '%' + Environment.NewLine + Environment.NewLine + AppResources.ota_process_popup_text, progressValue);
+            DependencyService.Get<IPlatformSpecificInterface>().UpdateProgressDialog(e.Percentage.ToString() + '%' + Environment.NewLine + Environment.NewLine + AppResources.ota_process_popup_text, e.Percentage);
 
         }
 
@@ -355,7 +353,7 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
             // data.
             _analyticsmanager.TrackEvent(EventCategory.Application, "FAQ", "PairFailDialog");
             //need to pass data to viewmodel, pass current xamarin viewmodel
-            await NavigationService.NavigateToAsync<SelrinorFAQViewModel>(((object)Xamarin.Forms.Application.Current.MainPage).GetType().ToString());
+            await NavigationService.NavigateToAsync<SelrinorFAQViewModel>(Xamarin.Forms.Application.Current.MainPage.GetType().ToString());
         }
 
         #endregion

@@ -63,7 +63,7 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
         {
             _analyticsmanager.TrackEvent(EventCategory.Application, "FAQ", "SelrinorSetupStep2Page");
             //need to pass data to viewmodel, pass current xamarin viewmodel
-            await NavigationService.NavigateToAsync<SelrinorFAQViewModel>(((object)Xamarin.Forms.Application.Current.MainPage).GetType().ToString());
+            await NavigationService.NavigateToAsync<SelrinorFAQViewModel>(Xamarin.Forms.Application.Current.MainPage.GetType().ToString());
         }
 
         private async void OpenCameraAsync(object obj)

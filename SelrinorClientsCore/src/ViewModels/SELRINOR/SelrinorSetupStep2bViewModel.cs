@@ -67,7 +67,7 @@ namespace Selrinor.Clients.Core.ViewModels.SELRINOR
         {
             _analyticsmanager.TrackEvent(EventCategory.Application, "FAQ", "SelrinorSetupStep2bPage");
             //need to pass data to viewmodel, pass current xamarin viewmodel
-            await NavigationService.NavigateToAsync<SelrinorFAQViewModel>(((object)Xamarin.Forms.Application.Current.MainPage).GetType().ToString());
+            await NavigationService.NavigateToAsync<SelrinorFAQViewModel>(Xamarin.Forms.Application.Current.MainPage.GetType().ToString());
         }
 
         //update the profile model with new information on number of dips and move on to next page
