@@ -1,6 +1,7 @@
 using System.Linq;
 using Selrinor.Clients.Core.DataServices.Base;
 using Selrinor.Clients.Core.Models;
+using Selrinor.Clients.Core.Helpers;
 using Realms;
 
 namespace Selrinor.Clients.Core.DataServices
@@ -17,7 +18,7 @@ namespace Selrinor.Clients.Core.DataServices
             // a configuration mismatch.
             var realmConfig = new RealmConfiguration
             {
-                SchemaVersion = 8
+                SchemaVersion = Constants.RealmSchema.Version
             };
             var realm = Realm.GetInstance(realmConfig);
             var selrinorProfile = realm.All<ORMUserProfile>().FirstOrDefault();
@@ -40,7 +41,7 @@ namespace Selrinor.Clients.Core.DataServices
         {
             var realmConfig = new RealmConfiguration
             {
-                SchemaVersion = 8
+                SchemaVersion = Constants.RealmSchema.Version
             };
             using var realm = Realm.GetInstance(realmConfig);
 

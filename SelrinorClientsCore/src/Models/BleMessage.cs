@@ -1,4 +1,5 @@
 using System;
+using Selrinor.Clients.Core.Helpers;
 
 namespace Selrinor.Clients.Core.Models
 {
@@ -18,7 +19,7 @@ namespace Selrinor.Clients.Core.Models
         {
             _routeTo = routeTo;
             // The sender route is always 2.
-            _routeFrom = 2;
+            _routeFrom = Constants.Routes.SMARTPHONE;
             _length = (byte)payload.Length;
             _payload = payload;
         }

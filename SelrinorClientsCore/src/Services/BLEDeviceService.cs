@@ -71,7 +71,7 @@ namespace Selrinor.Clients.Core.Services
         public async Task WriteDisconnectByte()
         {
             // Writes 0xBE to fef7 with response.
-            await WriteCharacteristicValue("fef0", "fef7", new byte[] { 0xBE }, false);
+            await WriteCharacteristicValue(Constants.Services.OTA_PRIMARY_SERVICE, Constants.Characteristics.suicide_switch_write, new byte[] { 0xBE }, false);
         }
 
         /// <summary>
@@ -115,7 +115,7 @@ namespace Selrinor.Clients.Core.Services
                             // The search runs over every characteristic collected so far, after
                             // each add. The flag stops the handler being subscribed more than
                             // once.
-                            var matchingCharacteristic = _bleservicecharacteristics.FirstOrDefault(t => t.Id.ToString().ToLower().Contains("FEF2".ToLower()) && t.Service.Id.ToString().ToLower().Contains("FEF0".ToLower()));
+                            var matchingCharacteristic = _bleservicecharacteristics.FirstOrDefault(t => t.Id.ToString().ToLower().Contains(Constants.Characteristics.OTAU_Notify.ToLower()) && t.Service.Id.ToString().ToLower().Contains(Constants.Services.OTA_PRIMARY_SERVICE.ToLower()));
                             if (matchingCharacteristic != null)
                             {
                                 // The matching characteristic was found, we do not need to check anymore characteristics
@@ -128,7 +128,7 @@ namespace Selrinor.Clients.Core.Services
                 }
 
                 // Send the Connect Request
-                await WriteCharacteristicValue("fef0", "fef8", new byte[] { Convert.ToByte(true) }, false);
+                await WriteCharacteristicValue(Constants.Services.OTA_PRIMARY_SERVICE, Constants.Characteristics.Peripheral_Connect, new byte[] { Convert.ToByte(true) }, false);
 
                 // Log out the services and chars to help diagnose issues
                 _allservicesandchars = "SERVICES:";
@@ -173,14 +173,14 @@ namespace Selrinor.Clients.Core.Services
                 diplist[i] = (byte)dipValues[i];
             }
 
-            var dipMessage = new BleMessage((byte)19, (byte)2, diplist);
+            var dipMessage = new BleMessage(Constants.Routes.BTLTE_GATEWAY, Constants.MessageTags.DIP_INFO, diplist);
 
             // Without Init the write is skipped, but the complete event is still raised after the
             // delay.
             if (_bledeviceservices != null)
             {
                 _analyticsmanager.TrackEvent(EventCategory.DIP, "WriteDIPConfig", "");
-                await WriteCharacteristicValue("FFF0", "fff1", dipMessage.GetData(), false);
+                await WriteCharacteristicValue(Constants.Services.DIP_SWITCH_SERVICE, Constants.Characteristics.Dip_switch_write, dipMessage.GetData(), false);
             }
 
             await Task.Delay(1000);
@@ -249,20 +249,20 @@ namespace Selrinor.Clients.Core.Services
                     var arqpatchversion = arqversionparms[2];
 
                     // Test Major
-                    if (Convert.ToInt32(largestversion[0], NUMBER_OF_BYTES_TO_READ) > Convert.ToInt32(arqmajorversion, NUMBER_OF_BYTES_TO_READ))
+                    if (Convert.ToInt32(largestversion[0], 16) > Convert.ToInt32(arqmajorversion, 16))
                     {
                         needfirmwareupdate = true;
                     }
                     // Test Minor
-                    else if (Convert.ToInt32(largestversion[1], NUMBER_OF_BYTES_TO_READ) > Convert.ToInt32(arqminorversion, NUMBER_OF_BYTES_TO_READ)
-                        && Convert.ToInt32(largestversion[0], NUMBER_OF_BYTES_TO_READ) >= Convert.ToInt32(arqmajorversion, NUMBER_OF_BYTES_TO_READ))
+                    else if (Convert.ToInt32(largestversion[1], 16) > Convert.ToInt32(arqminorversion, 16)
+                        && Convert.ToInt32(largestversion[0], 16) >= Convert.ToInt32(arqmajorversion, 16))
                     {
                         needfirmwareupdate = true;
                     }
                     // Test Patch
-                    else if (Convert.ToInt32(largestversion[2], NUMBER_OF_BYTES_TO_READ) > Convert.ToInt32(arqpatchversion, NUMBER_OF_BYTES_TO_READ) &&
-                        Convert.ToInt32(largestversion[0], NUMBER_OF_BYTES_TO_READ) >= Convert.ToInt32(arqmajorversion, NUMBER_OF_BYTES_TO_READ) &&
-                        Convert.ToInt32(largestversion[1], NUMBER_OF_BYTES_TO_READ) >= Convert.ToInt32(arqminorversion, NUMBER_OF_BYTES_TO_READ))
+                    else if (Convert.ToInt32(largestversion[2], 16) > Convert.ToInt32(arqpatchversion, 16) &&
+                        Convert.ToInt32(largestversion[0], 16) >= Convert.ToInt32(arqmajorversion, 16) &&
+                        Convert.ToInt32(largestversion[1], 16) >= Convert.ToInt32(arqminorversion, 16))
                     {
                         needfirmwareupdate = true;
                     }
@@ -415,13 +415,13 @@ namespace Selrinor.Clients.Core.Services
 
                 // Only full 16-byte chunks are sent. LoadOTAUFile pads the last chunk, so every
                 // chunk it produces passes this test.
-                if (chunk.Length == 16)  // 16 bytes=total length (1 seq num, 1 DataBlock)
+                if (chunk.Length == NUMBER_OF_BYTES_TO_READ)  // 16 bytes=total length (1 seq num, 1 DataBlock)
                 {
                     // pad the out array
                     var sequenceBytes = BitConverter.GetBytes(i);
 
                     //  Create the new Byte Array for the post request
-                    var imageBlock = new byte[] {0x03,
+                    var imageBlock = new byte[] {CgiCommonOtaUpdate.CGI_OTAU_COMMS_IMAGE_BLOCK_REQUEST,
                     sequenceBytes[0],sequenceBytes[1],sequenceBytes[2],
                     chunk[0],chunk[1],chunk[2],chunk[3],chunk[4],chunk[5],chunk[6],chunk[7],
                     chunk[8],chunk[9],chunk[10],chunk[11],chunk[12],chunk[13],chunk[14],chunk[15]};
@@ -493,11 +493,11 @@ namespace Selrinor.Clients.Core.Services
                             {
                                 // Image packets go to fef1 as writes without response for speed;
                                 // all control messages go to fef3 with response.
-                                await WriteCharacteristicValue("fef0", "fef1", outMessage.WriteByte, true);
+                                await WriteCharacteristicValue(Constants.Services.OTA_PRIMARY_SERVICE, Constants.Characteristics.OTAU_Write_Image, outMessage.WriteByte, true);
                             }
                             else
                             {
-                                await WriteCharacteristicValue("fef0", "fef3", outMessage.WriteByte, false);
+                                await WriteCharacteristicValue(Constants.Services.OTA_PRIMARY_SERVICE, Constants.Characteristics.OTAU_Write_Command, outMessage.WriteByte, false);
                             }
                         }
                     }
@@ -576,17 +576,17 @@ namespace Selrinor.Clients.Core.Services
                     // Response 0x02 starts the image at sequence 1 at the fastest speed. Response
                     // 0x06 resumes just after the resynced packet and slows the writes by 1 ms for
                     // each resync.
-                    if (inMessage.ResponseType == 0x02)
+                    if (inMessage.ResponseType == CgiCommonOtaUpdate.CGI_OTAU_COMMS_UPGRADE_RESPONSE)
                     {
                         _throttletime = 6;
                         FillOutQueueWithBootImage(1);
                     }
-                    else if (inMessage.ResponseType == 0x06)
+                    else if (inMessage.ResponseType == CgiCommonOtaUpdate.CGI_OTAU_COMMS_IMAGE_BLOCK_RESYNC_RESPONSE_MSG)
                     {
                         _throttletime++;
                         FillOutQueueWithBootImage(_missedsequenceId + 1);
                     }
-                    else if (inMessage.ResponseType == 0x08)
+                    else if (inMessage.ResponseType == CgiCommonOtaUpdate.CGI_OTAU_COMMS_TRANSFERED_COMPLETE_RESPONSE_MSG)
                     {
                         _performingotau = false;
                         OTAUImageVerifyComplete(new OTAUImageVerifyCompleteEventArgs());
@@ -667,9 +667,9 @@ namespace Selrinor.Clients.Core.Services
 
             // With no fef0 service or fef4 characteristic, an empty version is returned; the
             // caller then treats it as not comparable.
-            if (_bledeviceservices.FirstOrDefault(x => x.Id.ToString().ToLower().Contains("fef0".ToLower())) != null)
+            if (_bledeviceservices.FirstOrDefault(x => x.Id.ToString().ToLower().Contains(Constants.Services.OTA_PRIMARY_SERVICE.ToLower())) != null)
             {
-                var matchingCharacteristic = _bleservicecharacteristics.FirstOrDefault(t => t.Id.ToString().ToLower().Contains("fef4".ToLower()) && t.Service.Id.ToString().ToLower().Contains("fef0".ToLower()));
+                var matchingCharacteristic = _bleservicecharacteristics.FirstOrDefault(t => t.Id.ToString().ToLower().Contains(Constants.Characteristics.Peripheral_Firmware_Version.ToLower()) && t.Service.Id.ToString().ToLower().Contains(Constants.Services.OTA_PRIMARY_SERVICE.ToLower()));
                 if (matchingCharacteristic != null)
                 {
                     await matchingCharacteristic.ReadAsync();

@@ -5,6 +5,7 @@ using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms;
+using Selrinor.Clients.Core.Helpers;
 
 
 namespace Selrinor.Clients.Core.Views
@@ -58,13 +59,13 @@ namespace Selrinor.Clients.Core.Views
                 switch (_threepositioncurrentvalue)
                 {
                     case 0:
-                        returnval = 128;
+                        returnval = Constants.SwitchStates.Ternary.Off;
                         break;
                     case 1:
-                        returnval = 129;
+                        returnval = Constants.SwitchStates.Ternary.Plus;
                         break;
                     case 2:
-                        returnval = 130;
+                        returnval = Constants.SwitchStates.Ternary.Minus;
                         break;
                     default:
                         returnval = 0;
