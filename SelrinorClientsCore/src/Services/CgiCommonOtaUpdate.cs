@@ -232,8 +232,7 @@ namespace Selrinor.Clients.Core.Services
     {
         public static Byte[] getTransferCompleteRequestBytes()
         {
-            // DeviceID is never assigned in the code shown, so it stays all zero unless set
-            // elsewhere.
+            // Nothing assigns DeviceID, so it stays all zero.
             return new Byte[] { CgiCommonOtaUpdate.CGI_OTAU_COMMS_TRANSFERED_COMPLETE_REQUEST_MSG,CgiCommonOtaUpdate.DeviceID[0], CgiCommonOtaUpdate.DeviceID[1]};
         }
     }
